@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+using Volo.Abp.Application.Dtos;
+using Volo.Abp.Application.Services;
+using Volo.Abp.Domain.Repositories;
+using QuaviNia.XTime.SportAnalyse.Sport.Public.Dtos;
+
+namespace QuaviNia.XTime.SportAnalyse.Sport
+{
+    /// <summary>
+    /// 公开：比赛
+    /// </summary>
+    public class MatchesPublicAppService : SportAnalyseAppService, IMatchesPublicAppService
+    {
+        private readonly IMatchesRepository _matchesRepository;
+        private readonly ITeamsRepository _teamsRepository;
+        private readonly ISectionsRepository _sectionsRepository;
+
+        public MatchesPublicAppService(IMatchesRepository matchesRepository, ITeamsRepository teamsRepository, ISectionsRepository sectionsRepository)
+        {
+            _matchesRepository = matchesRepository;
+            _teamsRepository = teamsRepository;
+            _sectionsRepository = sectionsRepository;
+        }
+
+        /// <summary>
+        /// Pages matches together with their home team, away team and section.
+        /// </summary>
+        public virtual async Task<PagedResultDto<MatchesPageResponseDto>> GetPageAsync(MatchesPageRequestDto input)
+        {
+            // Copies the paging and sorting fields of the request into the framework's standard
+            // request type.
+            var inputInfo = new PagedAndSortedResultRequestDto
+            {
+                SkipCount = input.SkipCount,
+                MaxResultCount = input.MaxResultCount,
+                Sorting = input.Sorting
+            };
+
+            IQueryable<Matches> queryable1 = await _matchesRepository.GetQueryableAsync().ConfigureAwait(false);
+            IQueryable<Teams> queryable2 = await _teamsRepository.GetQueryableAsync().ConfigureAwait(false);
+            IQueryable<Sections> queryable3 = await _sectionsRepository.GetQueryableAsync().ConfigureAwait(false);
+
+            // Inner joins, so a match counts only when its home team, away team and section rows
+            // all exist. The team repository is joined twice, once per side, so the same team can
+            // fill both roles.
+            var queryable = (from x in queryable1
+                             join x1 in queryable2 on x.HomeTeamId equals x1.Id
+                             join x2 in queryable2 on x.AwayTeamId equals x2.Id
+                             join x3 in queryable3 on x.SectionId equals x3.Id
+                             select new { x, x1, x2, x3 });
+
+            // The total is taken over the joined rows, before any skip or take, so it counts every
+            // match that passed the joins.
+            long totalCount = await AsyncExecuter.CountAsync(queryable).ConfigureAwait(false);
+
+            List<MatchesPageResponseDto> dtos = new();
+
+            return new PagedResultDto<MatchesPageResponseDto>(
+                totalCount,
+                dtos
+            );
+        }
+    }
+}
