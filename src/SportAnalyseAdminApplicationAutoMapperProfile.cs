@@ -1,4 +1,6 @@
+using System;
 using AutoMapper;
+using QuaviNia.XTime.SportAnalyse.Order;
 using QuaviNia.XTime.SportAnalyse.Order.Admin.Dtos;
 using QuaviNia.XTime.SportAnalyse.Sport;
 using QuaviNia.XTime.SportAnalyse.Sport.Admin.Dtos;
@@ -55,7 +57,8 @@ public class SportAnalyseAdminApplicationAutoMapperProfile : Profile
 
         CreateMap<MatchSummaryDatas, MatchSummaryDatasUpdateResponseDto>(MemberList.Source);
 
-        CreateMap<Matches, MatchesDto>(MemberList.Source);
+        CreateMap<Matches, MatchesDto>(MemberList.Source)
+      .ForMember(x => x.StartDate, x => x.MapFrom(x => DateTimeOffset.FromUnixTimeSeconds(x.StartDate).LocalDateTime.ToString("yyyyMMddHHmm")));
         CreateMap<MatchDatas, MatchDatasDto>(MemberList.Source);
 
         CreateMap<MatchSummaryDataMulty, MatchSummaryDataMultyUpdateResponseDto>(MemberList.Source);
@@ -65,5 +68,16 @@ public class SportAnalyseAdminApplicationAutoMapperProfile : Profile
         CreateMap<SectionSeasonRounds, SectionSeasonRoundsDto>(MemberList.Source);
 
         CreateMap<SectionSeasonTeams, SectionSeasonTeamsCreateResponseDto>(MemberList.Source);
+
+        CreateMap<Orders, OrdersDto>(MemberList.Source);
+        CreateMap<Orders, OrdersPageResponseDto>(MemberList.Source);
+
+        CreateMap<SectionConfigMulty, SectionConfigMultyDto>(MemberList.Source);
+
+        CreateMap<SectionProbabilityStatistics, SectionProbabilityStatisticsCreateRequestDto>(MemberList.Source);
+
+        CreateMap<SourceSites, SourceSitesPageResponseDto>(MemberList.Source);
+        CreateMap<SourceSites, SourceSitesCreateResponseDto>(MemberList.Source);
+        CreateMap<SourceSites, SourceSitesDto>(MemberList.Source);
     }
 }

@@ -1,6 +1,7 @@
 using AutoMapper;
 using QuaviNia.XTime.SportAnalyse.Order;
 using QuaviNia.XTime.SportAnalyse.Order.App.Dtos;
+using QuaviNia.XTime.SportAnalyse.Order.Dtos;
 using QuaviNia.XTime.SportAnalyse.Sport;
 using QuaviNia.XTime.SportAnalyse.Sport.App.Dtos;
 using QuaviNia.XTime.SportAnalyse.Sport.Dtos;
@@ -61,5 +62,15 @@ public class SportAnalyseApplicationAutoMapperProfile : Profile
         CreateMap<TeamHomesCreateDto, TeamHomes>(MemberList.Source);
 
         CreateMap<TeamHomesUpdateDto, TeamHomes>(MemberList.Source);
+
+        CreateMap<VipCardGroups, VipCardsCagoryResponseDto>(MemberList.Source);
+
+        CreateMap<Orders, OrdersVipCardCategoryPageResponseDto>(MemberList.Source);
+
+        CreateMap<UserVipCardsPageResponseDto, UserVipCardsPageResponseDto>();
+
+        CreateMap<OrderPayments, OrderPaymentsDto>();
+        CreateMap<OrderPaymentsCreateDto, OrderPayments>(MemberList.Source);
+        CreateMap<OrderPaymentsUpdateDto, OrderPayments>(MemberList.Source);
     }
 }

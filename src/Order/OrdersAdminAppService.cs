@@ -111,7 +111,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
             //构建过滤条件
             var queryableResult = queryableLeftJoin
                 .WhereIf(input.UserId != null, x => x.o.CreatorId == input.UserId)
-                .WhereIf(input.PayState != null, x => x.o.PayState == input.PayState)
+                .WhereIf(input.PayState != null, x => x.o.PaymentStatus == input.PayState)
                 .WhereIf(input.Category != null, x => x.v.Category == input.Category);
 
             //计算结果总数
@@ -162,7 +162,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
 
 
                 // 查询比赛列表，方便后面赋值
-                var orderMatches = dtoListTmp.Where(x => x.Goods.Category == VipCardCategory.Matches && !string.IsNullOrEmpty(x.AdditionalInfo)).Select(x => x.AdditionalInfo).ToList();
+                var orderMatches = dtoListTmp.Where(x => x.Goods.Category == VipCardCategory.Match && !string.IsNullOrEmpty(x.AdditionalInfo)).Select(x => x.AdditionalInfo).ToList();
                 var matchQueryable = await _matchesRepository.GetQueryableAsync().ConfigureAwait(false);
                 var teamQueryable = await _teamsRepository.GetQueryableAsync().ConfigureAwait(false);
                 var sectionQueryable = await _sectionsRepository.GetQueryableAsync().ConfigureAwait(false);

@@ -19,7 +19,6 @@ using QuaviNia.XTime.SportAnalyse.VipCard;
 using QuaviNia.XTime.SportAnalyse.VipCard.Manager;
 using QuaviNia.XTime.SportAnalyse.Sport;
 using QuaviNia.XTime.Site.Exceptions;
-using QuaviNia.XTime.Site.Common;
 namespace QuaviNia.XTime.SportAnalyse.Order
 {
     [Authorize]
@@ -183,7 +182,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                          .OrderByDescending(x => x.StartTime)
                                          .GroupJoin(
                                              vipTeamQueryable,
-                                             m => m.HomeId,
+                                             m => m.HomeTeamId,
                                              ht => ht.Id,
                                              (m, ht) => new { Match = m, HomeTeams = ht }
                                          )
@@ -193,7 +192,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                          )
                                          .GroupJoin(
                                              vipTeamQueryable,
-                                             x => x.Match.VisitingId,
+                                             x => x.Match.VisitingTeamId,
                                              vt => vt.Id,
                                              (x, vt) => new { x.Match, x.HomeTeam, VisitingTeams = vt }
                                          )
@@ -240,7 +239,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                       .OrderByDescending(x => x.StartTime)
                                       .GroupJoin(
                                           vipTeamQueryable,
-                                          m => m.HomeId,
+                                          m => m.HomeTeamId,
                                           ht => ht.Id,
                                           (m, ht) => new { Match = m, HomeTeams = ht }
                                       )
@@ -250,7 +249,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                       )
                                       .GroupJoin(
                                           vipTeamQueryable,
-                                          x => x.Match.VisitingId,
+                                          x => x.Match.VisitingTeamId,
                                           vt => vt.Id,
                                           (x, vt) => new { x.Match, x.HomeTeam, VisitingTeams = vt }
                                       )
@@ -289,7 +288,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                       .OrderByDescending(x => x.StartTime)
                                       .GroupJoin(
                                           vipTeamQueryable,
-                                          m => m.HomeId,
+                                          m => m.HomeTeamId,
                                           ht => ht.Id,
                                           (m, ht) => new { Match = m, HomeTeams = ht }
                                       )
@@ -299,7 +298,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                       )
                                       .GroupJoin(
                                           vipTeamQueryable,
-                                          x => x.Match.VisitingId,
+                                          x => x.Match.VisitingTeamId,
                                           vt => vt.Id,
                                           (x, vt) => new { x.Match, x.HomeTeam, VisitingTeams = vt }
                                       )
@@ -351,7 +350,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                          .OrderByDescending(x => x.StartTime)
                                          .GroupJoin(
                                              vipTeamQueryable,
-                                             m => m.HomeId,
+                                             m => m.HomeTeamId,
                                              ht => ht.Id,
                                              (m, ht) => new { Match = m, HomeTeams = ht }
                                          )
@@ -361,7 +360,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                          )
                                          .GroupJoin(
                                              vipTeamQueryable,
-                                             x => x.Match.VisitingId,
+                                             x => x.Match.VisitingTeamId,
                                              vt => vt.Id,
                                              (x, vt) => new { x.Match, x.HomeTeam, VisitingTeams = vt }
                                          )
@@ -407,7 +406,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                       .OrderByDescending(x => x.StartTime)
                                       .GroupJoin(
                                           vipTeamQueryable,
-                                          m => m.HomeId,
+                                          m => m.HomeTeamId,
                                           ht => ht.Id,
                                           (m, ht) => new { Match = m, HomeTeams = ht }
                                       )
@@ -417,7 +416,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                       )
                                       .GroupJoin(
                                           vipTeamQueryable,
-                                          x => x.Match.VisitingId,
+                                          x => x.Match.VisitingTeamId,
                                           vt => vt.Id,
                                           (x, vt) => new { x.Match, x.HomeTeam, VisitingTeams = vt }
                                       )
@@ -456,7 +455,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                       .OrderByDescending(x => x.StartTime)
                                       .GroupJoin(
                                           vipTeamQueryable,
-                                          m => m.HomeId,
+                                          m => m.HomeTeamId,
                                           ht => ht.Id,
                                           (m, ht) => new { Match = m, HomeTeams = ht }
                                       )
@@ -466,7 +465,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                       )
                                       .GroupJoin(
                                           vipTeamQueryable,
-                                          x => x.Match.VisitingId,
+                                          x => x.Match.VisitingTeamId,
                                           vt => vt.Id,
                                           (x, vt) => new { x.Match, x.HomeTeam, VisitingTeams = vt }
                                       )
@@ -556,7 +555,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                 var matchList = vipMatchQueryable.Where(x => matchesIds.Contains(x.Id.ToString()))
                                       .GroupJoin(
                                           vipTeamQueryable,
-                                          m => m.HomeId,
+                                          m => m.HomeTeamId,
                                           ht => ht.Id,
                                           (m, ht) => new { Match = m, HomeTeams = ht }
                                       )
@@ -566,7 +565,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                       )
                                       .GroupJoin(
                                           vipTeamQueryable,
-                                          x => x.Match.VisitingId,
+                                          x => x.Match.VisitingTeamId,
                                           vt => vt.Id,
                                           (x, vt) => new { x.Match, x.HomeTeam, VisitingTeams = vt }
                                       )

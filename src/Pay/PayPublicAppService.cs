@@ -6,10 +6,8 @@ using System.Threading.Tasks;
 using Volo.Abp.Data;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.MultiTenancy;
-using QuaviNia.XTime.DouYin.API.Pay.Dtos.Public;
 using QuaviNia.XTime.DouYin.API.Pay.Public.Dtos;
 using QuaviNia.XTime.Site.Application;
-using QuaviNia.XTime.Site.Application.Contracts;
 using QuaviNia.XTime.Site.Exceptions;
 using QuaviNia.XTime.SportAnalyse.Enum;
 using QuaviNia.XTime.SportAnalyse.Order;
@@ -35,7 +33,7 @@ namespace QuaviNia.XTime.SportAnalyse.Pay
         private readonly UserVipMatchesManager _userVipMatchesManager;
         private readonly IUserVipMatchesRepository _userVipMatchesRepository;
         private readonly IVipCardsRepository _vipCardsRepository;
-        private readonly IPayAppService _payAppService;
+        private readonly Wechat.Tenpay.IPayAppService _payAppService;
         private readonly DouYin.API.Pay.IPayPublicAppService _douYinAppService;
         public PayPublicAppService(
             IOrdersRepository ordersRepository,
@@ -47,7 +45,7 @@ namespace QuaviNia.XTime.SportAnalyse.Pay
             UserVipMatchesManager userVipMatchesManager,
             IUserVipMatchesRepository userVipMatchesRepository,
             IVipCardsRepository vipCardsRepository,
-            IPayAppService payAppService,
+            Wechat.Tenpay.IPayAppService payAppService,
             DouYin.API.Pay.IPayPublicAppService douYinAppService)
         {
             _ordersRepository = ordersRepository;

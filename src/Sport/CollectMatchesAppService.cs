@@ -7,8 +7,6 @@ using Volo.Abp;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Domain.Repositories;
 using QuaviNia.XTime.Module.Application.Contracts;
-using QuaviNia.XTime.Module.Application.Contracts.Codes;
-using QuaviNia.XTime.Site.Domain.Shared;
 using QuaviNia.XTime.Site.Exceptions;
 using QuaviNia.XTime.SportAnalyse.Enum;
 using QuaviNia.XTime.SportAnalyse.Helper;
@@ -176,7 +174,7 @@ public class CollectMatchesAppService : SportAnalyseAppService, ICollectMatchesA
             // page with a total of zero.
             var query = from match in matchQueryable
                 join homeTeam in teamQueryable on match.HomeTeamId equals homeTeam.Id
-                join visitTeam in teamQueryable on match.VisitTeamId equals visitTeam.Id
+                join visitTeam in teamQueryable on match.VisitingTeamId equals visitTeam.Id
                 join section in sectionQueryable on match.SectionId equals section.Id
                 where match.MatchDay >= matchDayStart && match.MatchDay <= matchDayEnd &&
                       match.MatchDay >= matchDayStart2 && match.MatchDay <= matchDayEnd2 &&
@@ -236,7 +234,7 @@ public class CollectMatchesAppService : SportAnalyseAppService, ICollectMatchesA
                     Section = new SectionDto
                     {
                         Id = x.section.Id,
-                        Name = x.section.Name
+                        Name = x.section.Title
                     }
                 }).ToList();
 

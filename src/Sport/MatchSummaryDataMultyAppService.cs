@@ -48,9 +48,9 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
 
             //从赛事开始
             var query = (from x in matches
-                         join t2 in teams on x.AwayTeamId equals t2.Id
+                         join t2 in teams on x.VisitingTeamId equals t2.Id
                          join t1 in teams on x.HomeTeamId equals t1.Id
-                         join s1 in sections on x.NowSectionId equals s1.Id
+                         join s1 in sections on x.SectionId equals s1.Id
                          join s2 in multy on x.Id equals s2.MatchId into updateJoin
                          from update in updateJoin.DefaultIfEmpty()
                          select new MatchSummaryDataMultyPageResponseDto()
@@ -58,17 +58,17 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                              Id = x.Id,
                              LeagueName = x.LeagueName,
                              CurrentSectionId = s1.Id,
-                             CurrentSectionName = s1.SectionStr,
+                             CurrentSectionName = s1.Title,
                              CurrentSectionStatus = s1.Status,
                              Weather = x.Weather,
                              WeatherStatus = x.WeatherStatus,
 
                              HomeTeamId = t1.Id,
                              AwayTeamId = t2.Id,
-                             HomeTeamGoalCount = x.HomeTeamGoalCount,
-                             AwayTeamGoalCount = x.AwayTeamGoalCount,
-                             MatchDate = x.MatchDate,
-                             MatchStatus = x.MatchStatus,
+                             HomeTeamGoalCount = x.HomeTeamScore,
+                             AwayTeamGoalCount = x.VisitingTeamScore,
+                             MatchDate = x.MatchDay,
+                             MatchStatus = x.Status,
                              IfExistsRemark = !x.Remark.IsNullOrEmpty(),
                          }
                         );

@@ -59,7 +59,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         select new { match, homeTeam, guestTeam, section };
             if (!string.IsNullOrEmpty(input.OuterCode))
             {
-                query = query.Where(x => x.match.Code.Contains(input.OuterCode));
+                query = query.Where(x => x.match.Code.ToString().Contains(input.OuterCode));
             }
             //状态（1：有比分，2：无比分，3：完场）
             if (input.ImmediatelyStatus.HasValue)
@@ -276,7 +276,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                     HomeTeam = x.homeTeam.Name,
                     VisitingTeam = x.guestTeam.Name,
                     LineColor = x.section.LineColor,
-                    Section = x.section.Name,
+                    Section = x.section.Title,
                     MinLaunched = x.match.Duration / 60 + 1 <= 45 ? x.match.Duration / 60 + 1 : 45,
                     Status = x.match.Status,
                     StartDate = x.match.StartDate,
@@ -350,7 +350,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 Code = response.match.Code,
                 HomeTeam = response.homeTeam.Name,
                 VisitingTeam = response.guestTeam.Name,
-                Section = response.section.Name,
+                Section = response.section.Title,
                 RoundId = response.match.RoundId,
                 Teams = new()
                 {

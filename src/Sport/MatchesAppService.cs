@@ -163,7 +163,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             // The joins are inner joins. A match whose host team, visiting team or section row is
             // missing never appears in the list.
             var searchQuery = from m in matchesQuery
-                              join t1 in teamsQuery on m.HostTeamId equals t1.Id
+                              join t1 in teamsQuery on m.HomeTeamId equals t1.Id
                               join t2 in teamsQuery on m.VisitingTeamId equals t2.Id
                               join s in sectionsQuery on m.SectionId equals s.Id
                               select new { Match = m, HostTeam = t1, VisitingTeam = t2, Section = s };
@@ -297,7 +297,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             var teamsQuery = await _teamsRepository.GetQueryableAsync();
             var sectionsQuery = await _sectionsRepository.GetQueryableAsync();
             var searchQuery = from m in matchesQuery
-                              join t1 in teamsQuery on m.HostTeamId equals t1.Id
+                              join t1 in teamsQuery on m.HomeTeamId equals t1.Id
                               join t2 in teamsQuery on m.VisitingTeamId equals t2.Id
                               join s in sectionsQuery on m.SectionId equals s.Id
                               select new { Match = m, HostTeam = t1, VisitingTeam = t2, Section = s };
@@ -315,13 +315,13 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 #region 基本信息
                 Id = result.Match.Id,
                 SectionId = result.Match.SectionId,
-                SectionName = result.Section.Name,
+                SectionName = result.Section.Title,
                 SectionShortName = result.Section.ShortName,
                 SectionNo = result.Section.No,
-                HostTeamId = result.Match.HostTeamId,
+                HostTeamId = result.Match.HomeTeamId,
                 HostTeamName = result.HostTeam.Name,
                 HostTeamShortName = result.HostTeam.ShortName,
-                HostTeamRank = result.Match.HostTeamRank,
+                HostTeamRank = result.Match.HomeTeamRank,
                 VisitingTeamId = result.Match.VisitingTeamId,
                 VisitingTeamName = result.VisitingTeam.Name,
                 VisitingTeamShortName = result.VisitingTeam.ShortName,
@@ -333,9 +333,9 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 BetType = result.Match.BetType,
                 OpenTime = result.Match.OpenTime,
                 Status = result.Match.Status,
-                HostTeamScore = result.Match.HostTeamScore,
+                HostTeamScore = result.Match.HomeTeamScore,
                 VisitingTeamScore = result.Match.VisitingTeamScore,
-                HostTeamHalfScore = result.Match.HostTeamHalfScore,
+                HostTeamHalfScore = result.Match.HomeTeamHalfScore,
                 VisitingTeamHalfScore = result.Match.VisitingTeamHalfScore,
                 Odds = result.Match.Odds,
                 OddsDetails = result.Match?.OddsDetails?.Where(x => x.CompanyId == 0).FirstOrDefault(),
@@ -364,7 +364,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             response.IsHaveConfig = response.SectionConfigs.Any();
 
             //处理View层数据
-            response.SectionDealTimeList = sectionConfigs.Select(x => new MatchesResponseDtoSectionDealTime { Type = x.Type, DateTimes = MatchDataSummaryDealDateTimes(x.Config, result.Match.MatchDay), Config = x.Config }).ToList();
+            response.SectionDealTimeList = sectionConfigs.Select(x => new MatchesResponseDtoSectionDealTime { Type = x.Type, DateTimes = MatchDataSummaryDealDateTimes(x.GetConfig<SectionConfigsConfig>(), new DateTime(result.Match.MatchDay + 621355968000000000)), Config = x.Config }).ToList();
 
             #endregion
 
@@ -408,13 +408,13 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 // there is no such purchase, so the two sources are never merged.
                 if (!vipCardIds.Any())
                 {
-                    vipCardIds = userVipCards.OrderByDescending(x => x.EndDate).Select(x => x.CardId).ToList();
+                    vipCardIds = userVipCards.OrderByDescending(x => x.EndDate).Select(x => x.VipCardId).ToList();
                 }
 
                 var vipCardsQuery = await _vipCardsRepository.GetQueryableAsync();
                 var vipCardGroupsQuery = await _vipCardGroupsRepository.GetQueryableAsync();
                 var vipCardQuery = from vcp in vipCardsQuery
-                                   join vcg in vipCardGroupsQuery on vcp.CardGroupId equals vcg.Id
+                                   join vcg in vipCardGroupsQuery on vcp.GroupId equals vcg.Id
                                    select new { Card = vcp, Group = vcg };
                 // Card ids with no card row, or cards whose group row is missing, are dropped by
                 // the inner join, so they grant no play types.
@@ -465,7 +465,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         case PlayType.PlayType2:
                         case PlayType.PlayType3:
                             var play5 = JsonHelper.Deserialize<PlayType5DataDto>(x.Data);
-                            if (!hasPermission && result.Match.Status != MatcheStatus.Over)
+                            if (!hasPermission && (MatcheStatus)result.Match.Status != MatcheStatus.Over)
                             {
                                 //将值改为0
                                 play5.D.ForEach(d => { d[d.Count - 3] = 0; d[d.Count - 1] = -1; });
@@ -539,7 +539,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             var teamsQuery = await _teamsRepository.GetQueryableAsync();
             var sectionsQuery = await _sectionsRepository.GetQueryableAsync();
             var searchQuery = from m in matchesQuery
-                              join t1 in teamsQuery on m.HostTeamId equals t1.Id
+                              join t1 in teamsQuery on m.HomeTeamId equals t1.Id
                               join t2 in teamsQuery on m.VisitingTeamId equals t2.Id
                               join s in sectionsQuery on m.SectionId equals s.Id
                               select new { Match = m, HostTeam = t1, VisitingTeam = t2, Section = s };
@@ -555,13 +555,13 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 #region 基本信息
                 Id = result.Match.Id,
                 SectionId = result.Match.SectionId,
-                SectionName = result.Section.Name,
+                SectionName = result.Section.Title,
                 SectionShortName = result.Section.ShortName,
                 SectionNo = result.Section.No,
-                HostTeamId = result.Match.HostTeamId,
+                HostTeamId = result.Match.HomeTeamId,
                 HostTeamName = result.HostTeam.Name,
                 HostTeamShortName = result.HostTeam.ShortName,
-                HostTeamRank = result.Match.HostTeamRank,
+                HostTeamRank = result.Match.HomeTeamRank,
                 VisitingTeamId = result.Match.VisitingTeamId,
                 VisitingTeamName = result.VisitingTeam.Name,
                 VisitingTeamShortName = result.VisitingTeam.ShortName,
@@ -573,9 +573,9 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 BetType = result.Match.BetType,
                 OpenTime = result.Match.OpenTime,
                 Status = result.Match.Status,
-                HostTeamScore = result.Match.HostTeamScore,
+                HostTeamScore = result.Match.HomeTeamScore,
                 VisitingTeamScore = result.Match.VisitingTeamScore,
-                HostTeamHalfScore = result.Match.HostTeamHalfScore,
+                HostTeamHalfScore = result.Match.HomeTeamHalfScore,
                 VisitingTeamHalfScore = result.Match.VisitingTeamHalfScore,
                 Odds = result.Match.Odds,
                 OddsDetails = result.Match?.OddsDetails?.Where(x => x.CompanyId == 0).FirstOrDefault(),
@@ -603,7 +603,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             response.IsHaveConfig = response.SectionConfigs.Any();
 
             //处理View层数据
-            response.SectionDealTimeList = sectionConfigs.Select(x => new MatchesResponseDtoSectionDealTime { Type = x.Type, DateTimes = MatchDataSummaryDealDateTimes(x.Config, result.Match.MatchDay), Config = x.Config }).ToList();
+            response.SectionDealTimeList = sectionConfigs.Select(x => new MatchesResponseDtoSectionDealTime { Type = x.Type, DateTimes = MatchDataSummaryDealDateTimes(x.GetConfig<SectionConfigsConfig>(), new DateTime(result.Match.MatchDay + 621355968000000000)), Config = x.Config }).ToList();
 
             #endregion
 
@@ -639,13 +639,13 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                     // Active cards are loaded only when the user has no single-match purchase for
                     // this match.
                     var userVipCards = await _userVipCardsRepository.GetListAsync(x => x.UserId == CurrentUser.Id && x.EndDate >= DateTime.Now);
-                    vipCardIds = userVipCards.OrderByDescending(x => x.EndDate).Select(x => x.CardId).ToList();
+                    vipCardIds = userVipCards.OrderByDescending(x => x.EndDate).Select(x => x.VipCardId).ToList();
                 }
 
                 var vipCardsQuery = await _vipCardsRepository.GetQueryableAsync();
                 var vipCardGroupsQuery = await _vipCardGroupsRepository.GetQueryableAsync();
                 var vipCardQuery = from vcp in vipCardsQuery
-                                   join vcg in vipCardGroupsQuery on vcp.CardGroupId equals vcg.Id
+                                   join vcg in vipCardGroupsQuery on vcp.GroupId equals vcg.Id
                                    select new { Card = vcp, Group = vcg };
                 var vipCardDatas = vipCardQuery.Where(x => vipCardIds.Contains(x.Card.Id)).ToList();
                 #endregion
@@ -690,7 +690,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         case PlayType.PlayType2:
                         case PlayType.PlayType3:
                             var play5 = JsonHelper.Deserialize<PlayType5DataDto>(x.Data);
-                            if (!hasPermission && result.Match.Status != MatcheStatus.Over)
+                            if (!hasPermission && (MatcheStatus)result.Match.Status != MatcheStatus.Over)
                             {
                                 //将值改为0
                                 play5.D.ForEach(d => { d[d.Count - 3] = 0; d[d.Count - 1] = -1; });

@@ -49,7 +49,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             // fill both roles.
             var queryable = (from x in queryable1
                              join x1 in queryable2 on x.HomeTeamId equals x1.Id
-                             join x2 in queryable2 on x.AwayTeamId equals x2.Id
+                             join x2 in queryable2 on x.VisitingTeamId equals x2.Id
                              join x3 in queryable3 on x.SectionId equals x3.Id
                              select new { x, x1, x2, x3 });
 

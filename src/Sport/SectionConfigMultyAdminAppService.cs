@@ -11,10 +11,7 @@ using QuaviNia.XTime.Helper;
 using QuaviNia.XTime.Site.Exceptions;
 using QuaviNia.XTime.SportAnalyse.Enum;
 using QuaviNia.XTime.SportAnalyse.Sport.Admin.Dtos;
-using QuaviNia.XTime.SportAnalyse.Sport.Admin.Dtos.AllInOne;
-using QuaviNia.XTime.SportAnalyse.Sport.DataCenter.Dtos;
 using QuaviNia.XTime.SportAnalyse.Sport.Manager;
-using QuaviNia.XTime.SportAnalyse.Sport.WebDbRepair.Dtos;
 
 namespace QuaviNia.XTime.SportAnalyse.Sport
 {

@@ -204,7 +204,6 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             List<Companies> allCompanies = await _companiesRepository.GetListAsync(x => (int)x.Status == 1).ConfigureAwait(false);
             List<CompaniesDto> allCompanyDtos = base.ObjectMapper.Map<List<Companies>, List<CompaniesDto>>(allCompanies);
             List<SectionConfigsTestResponseDto> resultList = new List<SectionConfigsTestResponseDto>();
-            RandomStringHelper randomStringHelper = new RandomStringHelper();
             using (List<Sections>.Enumerator enumerator = sections.GetEnumerator())
             {
                 while (enumerator.MoveNext())
@@ -249,7 +248,6 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             List<Companies> allCompanies = await _companiesRepository.GetListAsync(x => (int)x.Status == 1).ConfigureAwait(false);
             List<CompaniesDto> allCompanyDtos = base.ObjectMapper.Map<List<Companies>, List<CompaniesDto>>(allCompanies);
             List<SectionConfigsTestResponseDto> resultList = new List<SectionConfigsTestResponseDto>();
-            RandomStringHelper randomStringHelper = new RandomStringHelper();
             using (List<Sections>.Enumerator enumerator = sections.GetEnumerator())
             {
                 while (enumerator.MoveNext())

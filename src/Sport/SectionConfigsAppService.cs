@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Authorization;
 using Volo.Abp.Application.Dtos;
 using QuaviNia.XTime.Enum;
-using QuaviNia.XTime.SportAnalyse.Permissions.Sport;
 using QuaviNia.XTime.SportAnalyse.Sport.Admin.Dtos;
 
 namespace QuaviNia.XTime.SportAnalyse.Sport

@@ -40,7 +40,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             // configuration are included; a match with several active configurations appears once
             // per configuration.
             var query = from s in sections
-                        .Where(w => w.Status == EntityStatus.Yes && w.SectionType.In(BallGameType.SoccerConfrontHistory, BallGameType.SoccerGScore))
+                        .Where(w => w.Status == EntityStatus.Yes && new[] { BallGameType.SoccerConfrontHistory, BallGameType.SoccerGScore }.Contains(w.SectionType))
                         join o in sectionConfigs.Where(w => w.Status == EntityStatus.Yes) on s.Id equals o.SectionId
                         select new { SectionConfigs = o, Sections = s };
 
@@ -91,7 +91,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                     HalfLetBallCount = item.Sections.HalfLetBallCount,
                     HalfHostLetBallWinOrLose = item.Sections.HalfHostLetBallWinOrLose,
                     OddsMin = item.Sections.OddsMin,
-                    PlayType = item.SectionConfigs.PlayType,
+                    PlayType = item.SectionConfigs.Type,
                     Odds = item.SectionConfigs.Odds,
                     PlayType3Bifen = item.SectionConfigs.Bifen,
                     PlayType1ProbabilitiesLower = item.SectionConfigs.ProbabilitiesLower,

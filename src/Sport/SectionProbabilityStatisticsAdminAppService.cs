@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Domain.Repositories;
-using QuaviNia.XTime.Domain;
 using QuaviNia.XTime.Enum;
 using QuaviNia.XTime.SportAnalyse.Enum;
 using QuaviNia.XTime.SportAnalyse.Sport.Admin.Dtos;
@@ -45,7 +44,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             // Unlike the configuration list, statistics rows are joined without a status filter;
             // only the match must be active and of a listed soccer type.
             var query = from s in sections
-                        .Where(w => w.Status == EntityStatus.Yes && w.SectionType.In(BallGameType.SoccerConfrontHistory, BallGameType.SoccerGScore))
+                        .Where(w => w.Status == EntityStatus.Yes && new[] { BallGameType.SoccerConfrontHistory, BallGameType.SoccerGScore }.Contains(w.SectionType))
                         join o in sectionProbabilityStatistics on s.Id equals o.SectionId
                         select new { sectionProbabilityStatistics = o, Sections = s };
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Volo.Abp.Application.Dtos;
-using QuaviNia.XTime.Domain;
 using QuaviNia.XTime.Enum;
 using QuaviNia.XTime.SportAnalyse.Enum;
 using QuaviNia.XTime.SportAnalyse.Sport.App.Dtos;
@@ -38,7 +37,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             var sectionProbabilityStatistics = await _sectionProbabilityStatisticsRepository.GetQueryableAsync();
             var sections = await this._sectionsRepository.GetQueryableAsync();
             var query = from s in sections
-                        .Where(w => w.Status == EntityStatus.Yes && w.SectionType.In(BallGameType.SoccerConfrontHistory, BallGameType.SoccerGScore))
+                        .Where(w => w.Status == EntityStatus.Yes && new[] { BallGameType.SoccerConfrontHistory, BallGameType.SoccerGScore }.Contains(w.SectionType))
                         join o in sectionProbabilityStatistics on s.Id equals o.SectionId
                         select new { sectionProbabilityStatistics = o, Sections = s };
 

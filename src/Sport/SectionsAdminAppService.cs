@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Domain.Repositories;
-using QuaviNia.XTime.Module.Domain;
 using QuaviNia.XTime.Site.Exceptions;
 using QuaviNia.XTime.SportAnalyse.Sport.Admin;
 using QuaviNia.XTime.SportAnalyse.Sport.Admin.Dtos;

@@ -32,7 +32,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 requestDto.SkipCount = input.GetSkipCount();
 
                 var query = (await _sectionsRepository.GetQueryableAsync()).Where(x => x.SportId == input.SportId)
-                    .Where(x => x.Status == SectionStatus.ENABLED)
+                    .Where(x => (int)x.Status == (int)SectionStatus.ENABLED)
                     .WhereIf(input.IsHot.HasValue, x => x.IsHot == input.IsHot)
                     .WhereIf(!string.IsNullOrEmpty(input.Keyword), s => s.Title.Contains(input.Keyword)).OrderByDescending(x => x.Sort);
 

@@ -9,9 +9,7 @@ using QuaviNia.XTime.SportAnalyse.Sport;
 using QuaviNia.XTime.SportAnalyse.Sport.Admin;
 using QuaviNia.XTime.SportAnalyse.Sport.Admin.Dtos;
 using QuaviNia.XTime.SportAnalyse.Sport.Manager;
-using QuaviNia.XTime.Site.Admin.Dtos;
 using QuaviNia.XTime.Site.Exceptions;
-using CommonConsts = QuaviNia.XTime.Consts.CommonConsts;
 using QuaviNia.XTime.Helper;
 
 #pragma warning disable CS1591, CS1573, CS1587

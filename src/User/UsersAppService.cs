@@ -4,43 +4,22 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Security.Cryptography;
-using QuaviNia.XTime.Common.Common;
 using QuaviNia.XTime.Common.Enum;
-using QuaviNia.XTime.Common.Extension;
-using QuaviNia.XTime.Common.Extensions;
 using QuaviNia.XTime.Enum;
-using QuaviNia.XTime.Exceptions;
-using QuaviNia.XTime.Extensions;
-using QuaviNia.XTime.Module.Domain.File;
-using QuaviNia.XTime.Module.Domain.SendMessage;
-using QuaviNia.XTime.Site.Application.Contracts.Site.Dtos;
-using QuaviNia.XTime.Site.Domain.Shared.Constants;
-using QuaviNia.XTime.Site.Domain.Shared.Enum;
-using QuaviNia.XTime.Site.Domain.SiteContent;
-using QuaviNia.XTime.Wechat.Tenpay.Application.Contracts.WeChat;
 using QuaviNia.XTime.SportAnalyse.User.App;
 using QuaviNia.XTime.SportAnalyse.User.App.Dtos;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
-using SKIT.FlurlHttpClient.ByteDance.MicroApp;
 using SKIT.FlurlHttpClient.ByteDance.MicroApp.Models;
 using Volo.Abp;
 using Volo.Abp.Application.Dtos;
-using Volo.Abp.ObjectExtending;
 using Volo.Abp.DependencyInjection;
 using Volo.Abp.Identity;
 using Volo.Abp.Uow;
 using Volo.Abp.Users;
-using QuaviNia.XTime.DouYin.API.Application.Contracts.Order.Dtos;
-using QuaviNia.XTime.DouYin.API.Application.Contracts.User.Dtos;
-using QuaviNia.XTime.DouYin.API.Application.User;
-using QuaviNia.XTime.Module.Domain.WeChat;
-using QuaviNia.XTime.ScheduledTask.Application.Contracts.Log.Dtos;
-using QuaviNia.XTime.SportAnalyse.Constants;
 using QuaviNia.XTime.SportAnalyse.VipCard;
-using QuaviNia.XTime.Wechat.Tenpay.Application.Order;
 
 namespace QuaviNia.XTime.SportAnalyse.User;
 
@@ -92,7 +71,7 @@ public class UsersAppService : SportAnalyseAppService, IUsersAppService
             var userVipCards = await _userVipCardsRepository.GetQueryableAsync().ConfigureAwait(false);
             var vipCardsGet = await _vipCardsRepository.GetQueryableAsync().ConfigureAwait(false);
             var vipCardGroups = await _vipCardGroupsRepository.GetQueryableAsync().ConfigureAwait(false);
-            var groups = await _vipCardGroupsRepository.GetListAsync(a => a.Status == EnableStatus.启用).ConfigureAwait(false);
+            var groups = await _vipCardGroupsRepository.GetListAsync(a => a.Status == SportAnalyse.Public.CommonStatus.Normal).ConfigureAwait(false);
             // With no enabled groups VipCards is never assigned and keeps whatever UsersDto
             // defaults it to; with enabled groups but no valid cards it is an empty list.
             if (groups.Any())
@@ -106,7 +85,7 @@ public class UsersAppService : SportAnalyseAppService, IUsersAppService
                     // the group.
                     var list = 
                         from userVipCard in userVipCards
-                        join vipCard in vipCardsGet on userVipCard.CardId equals vipCard.Id
+                        join vipCard in vipCardsGet on userVipCard.VipCardId equals vipCard.Id
                         where userVipCard.UserId == CurrentUser.Id && userVipCard.EndDate >= DateTime.Now && vipCard.GroupId == groupTemp.Id
                         orderby userVipCard.EndDate descending
                         select new { VipCard = vipCard, UserVipCard = userVipCard };

@@ -26,25 +26,25 @@ public class UserVipCardsAppService : SportAnalyseAppService, IUserVipCardsAppSe
     public virtual async Task<Volo.Abp.Application.Dtos.PagedResultDto<UserVipCardsPageResponseDto>> GetPageAsync(UserVipCardsPageRequestDto input)
     {
         var query = from userVipCard in await _userVipCardsRepository.GetQueryableAsync()
-                    join vipCard in await _vipCardsRepository.GetQueryableAsync() on userVipCard.VipId equals vipCard.Id
+                    join vipCard in await _vipCardsRepository.GetQueryableAsync() on userVipCard.VipCardId equals vipCard.Id
                     join vipCardGroup in await _vipCardGroupsRepository.GetQueryableAsync() on vipCard.GroupId equals vipCardGroup.Id
-                    where userVipCard.UserId == input.UserId.ToString()
+                    where userVipCard.UserId == input.UserId
                     select new { vipCard, userVipCard, vipCardGroup };
 
         if (input.Status != null)
         {
             query = from userVipCard in await _userVipCardsRepository.GetQueryableAsync()
-                    join vipCard in await _vipCardsRepository.GetQueryableAsync() on userVipCard.VipId equals vipCard.Id
+                    join vipCard in await _vipCardsRepository.GetQueryableAsync() on userVipCard.VipCardId equals vipCard.Id
                     join vipCardGroup in await _vipCardGroupsRepository.GetQueryableAsync() on vipCard.GroupId equals vipCardGroup.Id
-                    where userVipCard.Status == input.Status && userVipCard.UserId == input.UserId.ToString()
+                    where userVipCard.Status == input.Status && userVipCard.UserId == input.UserId
                     select new { vipCard, userVipCard, vipCardGroup };
         }
         else
         {
             query = from userVipCard in await _userVipCardsRepository.GetQueryableAsync()
-                    join vipCard in await _vipCardsRepository.GetQueryableAsync() on userVipCard.VipId equals vipCard.Id
+                    join vipCard in await _vipCardsRepository.GetQueryableAsync() on userVipCard.VipCardId equals vipCard.Id
                     join vipCardGroup in await _vipCardGroupsRepository.GetQueryableAsync() on vipCard.GroupId equals vipCardGroup.Id
-                    where userVipCard.UserId == input.UserId.ToString()
+                    where userVipCard.UserId == input.UserId
                     select new { vipCard, userVipCard, vipCardGroup };
         }
 
@@ -55,8 +55,8 @@ public class UserVipCardsAppService : SportAnalyseAppService, IUserVipCardsAppSe
 
         var queryFinal = (from c in query select c).OrderBy(x => (int)x.userVipCard.Status == 2 ? 1 : 0) // 首先按 Status 排序，生效中的优先
              .ThenBy(x => kind.Contains(x.vipCard) ? 0 : 1) // 其次按VIP等级排序，配置的套餐会员优先
-             .ThenByDescending(x => x.vipCard.SortOrder) // 其次按卡片序号排序，大的优先
-             .Select(x => new UserVipCardsPageResponseDto { StartTime = x.userVipCard.StartTime, EndTime = x.userVipCard.EndTime, Id = x.userVipCard.Id, IsAutoRenew = x.userVipCard.IsAutoRenew, MatchCount = x.userVipCard.MatchCount, RenewPeriod = x.userVipCard.RenewPeriod, RenewPrice = x.userVipCard.RenewPrice, Status = x.userVipCard.Status, UserId = x.userVipCard.UserId, VipId = x.userVipCard.VipId, VipNumber = x.userVipCard.VipNumber, TenpayContractCode = x.userVipCard.TenpayContractCode, TenpayContractId = x.userVipCard.TenpayContractId })
+             .ThenByDescending(x => x.vipCard.Sort) // 其次按卡片序号排序，大的优先
+             .Select(x => new UserVipCardsPageResponseDto { StartTime = x.userVipCard.StartTime, EndTime = x.userVipCard.EndDate, Id = x.userVipCard.Id, IsAutoRenew = x.userVipCard.IsAutoRenew, MatchCount = x.userVipCard.MatchCount, RenewPeriod = x.userVipCard.RenewPeriod, RenewPrice = x.userVipCard.RenewPrice, Status = x.userVipCard.Status, UserId = x.userVipCard.UserId, VipId = x.userVipCard.VipCardId, VipNumber = x.userVipCard.VipNumber, TenpayContractCode = x.userVipCard.TenpayContractCode, TenpayContractId = x.userVipCard.TenpayContractId })
              .Skip(input.SkipCount)
              .Take(input.MaxResultCount)
              .ToList();

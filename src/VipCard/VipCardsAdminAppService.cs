@@ -5,7 +5,6 @@ using Volo.Abp;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Data;
 using Volo.Abp.Domain.Entities;
-using QuaviNia.XTime.PageHelper;
 using Volo.Abp.Domain.Repositories;
 using QuaviNia.XTime.SportAnalyse.VipCard.Admin.Dtos;
 using QuaviNia.XTime.Site.Exceptions;

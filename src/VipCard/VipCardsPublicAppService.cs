@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Data;
 using Volo.Abp.Domain.Repositories;
-using Volo.Abp.Security.Encryption;
 using QuaviNia.XTime.SportAnalyse.VipCard.Public.Dtos;
 
 namespace QuaviNia.XTime.SportAnalyse.VipCard;

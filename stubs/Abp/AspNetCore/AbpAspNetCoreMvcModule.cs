@@ -1,10 +1,10 @@
 // Replaces Volo.Abp.AspNetCore.Mvc (not served on NuGet): the web module that serves the application services.
-using System.Text.Json.Serialization;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+using Newtonsoft.Json;
 using Volo.Abp.Application;
 using Volo.Abp.AutoMapper;
 using Volo.Abp.Modularity;
@@ -14,7 +14,7 @@ namespace Volo.Abp.AspNetCore.Mvc
 {
     /// <summary>
     /// MVC with the application services as controllers (routes: <see cref="ApplicationServiceRouteConvention"/>),
-    /// JSON (web defaults, enums as numbers, cycles ignored), one unit of work per call, errors as JSON,
+    /// JSON through Newtonsoft (camelCase, enums as numbers, reference loops ignored; request members typed object arrive as JSON tokens), one unit of work per call, errors as JSON,
     /// the "Bearer {user id}" sign-in and "any named policy = signed-in user".
     /// The pipeline is added by the host: <c>context.GetApplicationBuilder().UseAbpAutoApi()</c>.
     /// </summary>
@@ -33,7 +33,7 @@ namespace Volo.Abp.AspNetCore.Mvc
                     options.Filters.Add<UnitOfWorkActionFilter>();
                 })
                 .ConfigureApplicationPartManager(manager => manager.FeatureProviders.Add(new ApplicationServiceControllerFeatureProvider(types)))
-                .AddJsonOptions(options => options.JsonSerializerOptions.ReferenceHandler = ReferenceHandler.IgnoreCycles);
+                .AddNewtonsoftJson(options => options.SerializerSettings.ReferenceLoopHandling = ReferenceLoopHandling.Ignore);
             services.Replace(ServiceDescriptor.Transient<IControllerActivator, ApplicationServiceControllerActivator>());
 
             services.AddAuthentication(UserIdBearerAuthenticationHandler.SchemeName)
