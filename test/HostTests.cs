@@ -29,11 +29,14 @@ public class HostTests
 
         await _host.Add(
             Row.New<Sports>(x => { x.ChannelId = channelId; x.Status = CommonStatus.Normal; x.Title = "篮球"; x.Code = "basketball"; x.Sort = 1; }),
-            Row.New<Sports>(x => { x.ChannelId = channelId; x.Status = CommonStatus.Normal; x.Title = "足球"; x.Code = "football"; x.Sort = 2; }));
+            Row.New<Sports>(x => { x.ChannelId = channelId; x.Status = CommonStatus.Normal; x.Title = "足球"; x.Code = "football"; x.Sort = 2; }),
+            Row.New<Sports>(x => { x.ChannelId = channelId; x.Status = CommonStatus.Disabled; x.Title = "网球"; x.Code = "tennis"; x.Sort = 3; }));
 
         var page = await client.Ok("GET", $"/api/app/sports-public/page?ChannelId={channelId}&PageIndex=1&PageSize=10");
         Assert.Equal(2, (int)page["totalCount"]);
         Assert.Equal(new[] { "football", "basketball" }, page["items"].Select(x => (string)x["code"]));
+        string url = $"/api/app/sports/page?ChannelId={channelId}&Keyword={Uri.EscapeDataString("篮")}&PageIndex=1&PageSize=10";
+        Assert.Equal(new[] { "basketball" }, (await _host.Client(Guid.NewGuid()).Ok("GET", url))["items"].Select(x => (string)x["code"]));
     }
 
     [Fact]
