@@ -51,8 +51,6 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                          join t2 in teams on x.VisitingTeamId equals t2.Id
                          join t1 in teams on x.HomeTeamId equals t1.Id
                          join s1 in sections on x.SectionId equals s1.Id
-                         join s2 in multy on x.Id equals s2.MatchId into updateJoin
-                         from update in updateJoin.DefaultIfEmpty()
                          select new MatchSummaryDataMultyPageResponseDto()
                          {
                              Id = x.Id,
