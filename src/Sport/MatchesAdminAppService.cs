@@ -147,7 +147,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         }
                         if (input.HomeAndGuest == 3)
                         {
-                            query = query.Where(x => x.match.HomeTeamScore == x.match.VisitingTeamScore);
+                            query = query.Where(x => x.match.HomeTeamScore == x.match.VisitingTeamScore && x.match.HomeTeamScore != null);
                         }
                     }
                 }
@@ -232,7 +232,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         }
                         if (input.FinalWinner == 3)
                         {
-                            query = query.Where(x => x.match.HomeTeamScore == x.match.VisitingTeamScore);
+                            query = query.Where(x => x.match.HomeTeamScore == x.match.VisitingTeamScore && x.match.HomeTeamScore != null);
                         }
                     }
                 }
