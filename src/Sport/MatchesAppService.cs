@@ -166,12 +166,12 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                               join t1 in teamsQuery on m.HomeTeamId equals t1.Id
                               join t2 in teamsQuery on m.VisitingTeamId equals t2.Id
                               join s in sectionsQuery on m.SectionId equals s.Id
-                              select new { Match = m, HostTeam = t1, VisitingTeam = t2, Section = s };
+                              select new { Match = m, HomeTeam = t1, VisitTeam = t2, Section = new { s.Id, Name = s.Title, s.No } };
             
             // The bounds are compared as DateTime ticks against MatchDay, so a null bound adds no
             // filter.
-            var startDate = input.BeginTime?.Ticks;
-            var endDate = input.EndTime?.Ticks;
+            var startDate = input.BeginTime?.Ticks - 621355968000000000;
+            var endDate = input.EndTime?.Ticks - 621355968000000000;
 
             // 首先构建完整的过滤条件
             searchQuery = searchQuery.Where(w => w.Match.IsDeleted == false)
