@@ -55,6 +55,25 @@ namespace QuaviNia.XTime.SportAnalyse.Sport.Public.Dtos
     /// </summary>
     public class MatchesPageResponseDto : EntityDto<Guid>
     {
+        /// <summary>
+        /// Kick-off, local time as 100-ns ticks since 1970-01-01.
+        /// </summary>
+        public long MatchDay { get; set; }
+
+        /// <summary>
+        /// The home team's name.
+        /// </summary>
+        public string HomeTeam { get; set; }
+
+        /// <summary>
+        /// The away team's name.
+        /// </summary>
+        public string AwayTeam { get; set; }
+
+        /// <summary>
+        /// The section's title.
+        /// </summary>
+        public string Section { get; set; }
     }
 
     /// <summary>
