@@ -38,7 +38,7 @@ namespace Volo.Abp.Application.Dtos
     {
         public long TotalCount { get; set; }
 
-        public IReadOnlyList<T> Items { get; set; }
+        public IReadOnlyList<T> Items { get; set; } = new List<T>();
 
         public PagedResultDto()
         {
