@@ -745,7 +745,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
         /// index into the list depend on this order. For an unknown DealTime type the list is
         /// empty, even if the start and end types are valid.
         /// </summary>
-        private static List<DateTime> MatchDataSummaryDealDateTimes(SectionConfigsConfig config, DateTime startTime)
+        internal static List<DateTime> MatchDataSummaryDealDateTimes(SectionConfigsConfig config, DateTime startTime)
         {
             var result = new List<DateTime>();
             switch (config.DealTime.Type)

@@ -93,16 +93,6 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                                 oldTestResult = oldConfig.TestResult;
                                 await _sectionConfigsRepository.DeleteAsync(oldConfig, true).ConfigureAwait(false);
                             }
-                            // The second lookup ignores company and removes one more row for this
-                            // section and play type. After each company's insert, the next
-                            // company's pass deletes that row. So when several CompanyIds are
-                            // given, only the last one inserted normally survives for the section
-                            // and type.
-                            oldConfig = await _sectionConfigsRepository.FirstOrDefaultAsync(x => x.SectionId == sectionId && x.Type == input.Type).ConfigureAwait(false);
-                            if (oldConfig != null)
-                            {
-                                await _sectionConfigsRepository.DeleteAsync(oldConfig, true).ConfigureAwait(false);
-                            }
                             // The new row receives the TestResult of the deleted row with the same
                             // company, or an empty string when there was none.
                             SectionConfigs model = await _sectionConfigsManager.CreateAsync(base.CurrentTenant.Id, sectionId, input.Type, companyId, JsonHelper.SerializeObject(input.Config), oldTestResult).ConfigureAwait(false);

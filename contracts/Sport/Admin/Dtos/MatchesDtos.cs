@@ -311,6 +311,10 @@ namespace QuaviNia.XTime.SportAnalyse.Sport.Admin.Dtos
 
         public int? VisitingTeamHalfScore { get; set; }
 
+        public int? HomeTeamOvertimeScore { get; set; }
+
+        public int? VisitingTeamOvertimeScore { get; set; }
+
         public string MatchResult { get; set; }
     }
 
