@@ -99,7 +99,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                   {
                       // With the left joins, b or c can be null here when the league or company
                       // row is missing.
-                      var sectionDto = new SectionConfigMultyPageDto(p.a.Id, p.b.AliasName, p.c.AliasName, p.a.Type, p.a.Config);
+                      var sectionDto = new SectionConfigMultyPageDto(p.a.Id, p.b?.AliasName, p.c?.AliasName, p.a.Type, p.a.Config);
                       return sectionDto;
                   }).ToList();
             var result = new PagedResultDto<SectionConfigMultyPageDto>()
