@@ -131,7 +131,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                     // Default ordering is newest first when the caller gives no sorting; the
                     // sorting string is applied as a dynamic order expression, so it must name
                     // fields of the joined row.
-                    sorting = "CreationTime desc";
+                    sorting = "o.CreationTime desc";
                 }
 
                 //获取分页查询结果
@@ -150,6 +150,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                     {
                         item.Goods.Rights = vipCard.v.Rights;
                         item.Goods.EquityConfigs = vipCard.v.EquityConfigs;
+                        item.Goods.Category = vipCard.v.Category;
 
                         // Only the three customization equity entries are exposed on the page; all
                         // other equity entries are removed.

@@ -145,7 +145,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
             var data = (from p in (await _ordersRepository.GetQueryableAsync())
                               join card in vipCardQueryable on p.GoodsId equals card.Id into vipCards
                               from card in vipCards.DefaultIfEmpty()
-                              join vipCardGroup in vipCardGroupQueryable on card.Category equals vipCardGroup.Value into vipCardGroups
+                              join vipCardGroup in vipCardGroupQueryable on card.GroupId equals vipCardGroup.Id into vipCardGroups
                               from vipCardGroup in vipCardGroups.DefaultIfEmpty()
                               where p.Id == id && p.CreatorId == CurrentUser.Id
                               select new { Order = p, VipCard = card, VipCardGroup = vipCardGroup })
@@ -521,7 +521,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                 var data = (from p in orders
                                   join vipCard in vipCardQueryable on p.GoodsId equals vipCard.Id into vipCards
                                   from vipCard in vipCards.DefaultIfEmpty()
-                                  join vipCardGroup in vipCardGroupQueryable on vipCard.Category equals vipCardGroup.Value into vipCardGroups
+                                  join vipCardGroup in vipCardGroupQueryable on vipCard.GroupId equals vipCardGroup.Id into vipCardGroups
                                   from vipCardGroup in vipCardGroups.DefaultIfEmpty()
                                   where (p.CreatorId == CurrentUser.Id) && vipCard.Category == VipCardCategory.Vip &&
                                         (p.ChannelId == input.ChannelId)

@@ -147,7 +147,7 @@ public class PayAppService : SportAnalyseAppService, IPayAppService
         requestOrder.totalAmount = (int)(order.TotalAmount * 100); //以分为单位
         requestOrder.payNotifyUrl = payment.NotifyUrl;   //支付回调地址
         orderEntrySchema.path = "pages/order/index";
-        orderEntrySchema.@params = "{\"id\":" + order.Id.ToString() + "}";
+        orderEntrySchema.@params = "{\"id\":\"" + order.Id.ToString() + "\"}";
         requestOrder.orderEntrySchema = orderEntrySchema;
         var ts = GetTimeStamp(false).ToString();
         var paramsDict = new List<string>() { "POST", "/requestOrder", ts, order.No };
