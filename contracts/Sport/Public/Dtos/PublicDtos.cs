@@ -10,23 +10,15 @@ namespace QuaviNia.XTime.SportAnalyse.Sport.Public.Dtos
     /// <summary>
     /// A page of a channel's enabled sports, by title keyword.
     /// </summary>
-    public class SportsPageRequestDto : PageRequestDto
+    public class SportsPageRequestDto : App.Dtos.SportsPageRequestDto
     {
-        public Guid ChannelId { get; set; }
-
-        public string Keyword { get; set; }
     }
 
     /// <summary>
     /// A sport in a page.
     /// </summary>
-    public class SportsPageResponseDto : EntityDto<Guid>
+    public class SportsPageResponseDto : App.Dtos.SportsPageResponseDto
     {
-        public string Title { get; set; }
-
-        public string Code { get; set; }
-
-        public int Sort { get; set; }
     }
 
     /// <summary>
