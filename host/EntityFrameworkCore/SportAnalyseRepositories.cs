@@ -1,4 +1,5 @@
 using System;
+using QuaviNia.XTime.Site.Application;
 using QuaviNia.XTime.SportAnalyse.Order;
 using QuaviNia.XTime.SportAnalyse.Sport;
 using QuaviNia.XTime.SportAnalyse.VipCard;
@@ -287,6 +288,17 @@ public class EfCoreVipCardGroupsRepository : EfCoreRepository<SportAnalyseDbCont
 public class EfCoreVipCardsRepository : EfCoreRepository<SportAnalyseDbContext, VipCards, Guid>, IVipCardsRepository
 {
     public EfCoreVipCardsRepository(SportAnalyseDbContext dbContext)
+        : base(dbContext)
+    {
+    }
+}
+
+/// <summary>
+/// <see cref="IPaymentsRepository"/> (the Site module's payment settings) over EF Core.
+/// </summary>
+public class EfCorePaymentsRepository : EfCoreRepository<SportAnalyseDbContext, Payments, Guid>, IPaymentsRepository
+{
+    public EfCorePaymentsRepository(SportAnalyseDbContext dbContext)
         : base(dbContext)
     {
     }

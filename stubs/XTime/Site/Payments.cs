@@ -1,10 +1,5 @@
 // Stands in for the maker's Site module payment settings (QuaviNia.XTime.Site.Application.Payments and its repository), which are not published.
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Linq.Expressions;
-using System.Threading.Tasks;
-using Volo.Abp.DependencyInjection;
 using Volo.Abp.Domain.Entities.Auditing;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.MultiTenancy;
@@ -65,44 +60,5 @@ namespace QuaviNia.XTime.Site.Application
     /// </summary>
     public interface IPaymentsRepository : IRepository<Payments, Guid>
     {
-    }
-
-    /// <summary>
-    /// <see cref="IPaymentsRepository"/> over the host's generic repository of <see cref="Payments"/>
-    /// (exposed as IPaymentsRepository only: the name convention would also expose it as IRepository and loop).
-    /// </summary>
-    [ExposeServices(typeof(IPaymentsRepository))]
-    public class PaymentsRepository : IPaymentsRepository, ITransientDependency
-    {
-        private readonly IRepository<Payments, Guid> _repository;
-
-        public PaymentsRepository(IRepository<Payments, Guid> repository)
-        {
-            _repository = repository;
-        }
-
-        public Task<IQueryable<Payments>> GetQueryableAsync() => _repository.GetQueryableAsync();
-
-        public Task<Payments> FirstOrDefaultAsync(Expression<Func<Payments, bool>> predicate) => _repository.FirstOrDefaultAsync(predicate);
-
-        public Task<Payments> FindAsync(Expression<Func<Payments, bool>> predicate) => _repository.FindAsync(predicate);
-
-        public Task<Payments> GetAsync(Guid id) => _repository.GetAsync(id);
-
-        public Task<List<Payments>> GetListAsync() => _repository.GetListAsync();
-
-        public Task<List<Payments>> GetListAsync(Expression<Func<Payments, bool>> predicate) => _repository.GetListAsync(predicate);
-
-        public Task<Payments> InsertAsync(Payments entity, bool autoSave = false) => _repository.InsertAsync(entity, autoSave);
-
-        public Task<Payments> UpdateAsync(Payments entity, bool autoSave = false) => _repository.UpdateAsync(entity, autoSave);
-
-        public Task DeleteAsync(Guid id, bool autoSave = false) => _repository.DeleteAsync(id, autoSave);
-
-        public Task DeleteAsync(Payments entity, bool autoSave = false) => _repository.DeleteAsync(entity, autoSave);
-
-        public Task InsertManyAsync(IEnumerable<Payments> entities, bool autoSave = false) => _repository.InsertManyAsync(entities, autoSave);
-
-        public Task UpdateManyAsync(IEnumerable<Payments> entities, bool autoSave = false) => _repository.UpdateManyAsync(entities, autoSave);
     }
 }
