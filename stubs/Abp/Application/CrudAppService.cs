@@ -82,7 +82,7 @@ namespace Volo.Abp.Application.Services
             query = DynamicQueryableExtensions.OrderBy(query, sorting);
             if (request != null)
             {
-                query = query.PageBy(request.SkipCount, request.MaxResultCount);
+                query = query.PageBy(request);
             }
 
             List<TEntity> entities = await AsyncExecuter.ToListAsync(query).ConfigureAwait(false);

@@ -44,16 +44,15 @@ namespace Volo.Abp.AspNetCore.Mvc
     }
 
     /// <summary>
-    /// Builds application-service controllers from the request's services (so the registration factory sets
-    /// their ServiceProvider); other controllers are built with ActivatorUtilities.
+    /// Builds the controllers (the application services) from the request's services, so the registration
+    /// factory sets their ServiceProvider.
     /// </summary>
     public class ApplicationServiceControllerActivator : IControllerActivator
     {
         public object Create(ControllerContext context)
         {
             Type type = context.ActionDescriptor.ControllerTypeInfo.AsType();
-            IServiceProvider services = context.HttpContext.RequestServices;
-            return services.GetService(type) ?? ActivatorUtilities.CreateInstance(services, type);
+            return context.HttpContext.RequestServices.GetRequiredService(type);
         }
 
         public void Release(ControllerContext context, object controller)
