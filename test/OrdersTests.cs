@@ -114,6 +114,10 @@ public class OrdersTests
         Assert.Equal("主队", (string)detail["match"]["homeTeam"]["title"]);
         Assert.Equal(JTokenType.Null, (await _host.Client(shop.User).Ok("POST", $"/api/app/orders/{plain["id"]}/select"))["match"].Type);
         Assert.Equal(404, (await _host.Client(Guid.NewGuid()).Send("POST", $"/api/app/orders/{plain["id"]}/select")).Status);
+        // An order without a card.
+        var code = await _host.Client(shop.User).Ok("POST", "/api/app/orders", new { category = OrderCategory.RedemptionCode, channelId = shop.Channel, goodsId = Guid.NewGuid(), count = 1, totalAmount = 18.88m });
+        var codeDetail = await _host.Client(shop.User).Ok("POST", $"/api/app/orders/{code["id"]}/select");
+        Assert.Equal((18.88m, JTokenType.Null), ((decimal)codeDetail["totalAmount"], codeDetail["vipCard"].Type));
     }
 
     [Fact]
@@ -186,7 +190,7 @@ public class OrdersTests
     {
         var shop = await Shop.Open(_host);
         Guid near = Guid.NewGuid(), far = Guid.NewGuid();
-        UserRelationships Inviter(Guid inviter, int layer) => new UserRelationships(Guid.NewGuid()) { UserId = shop.User, InviterId = inviter, Layer = layer };
+        UserRelationships Inviter(Guid inviter, int layer) => Row.New<UserRelationships>(x => { x.UserId = shop.User; x.InviterId = inviter; x.Layer = layer; });
         await _host.Add(Inviter(near, 1), Inviter(far, 2), Inviter(Guid.NewGuid(), 3));
         var client = _host.Client(Guid.NewGuid());
         string Url(Guid? creator) => $"/api/app/orders-admin/vip-card-order-distribution?CreatorId={creator}&GoodsId={shop.Site.Id}&TotalPayMoney=200";

@@ -159,11 +159,11 @@ namespace QuaviNia.XTime.SportAnalyse.Order
             var result = ObjectMapper.Map<Orders, OrdersDto>(data.Order);
             var vipCard = ObjectMapper.Map<VipCard.VipCards, VipCardsDto>(data.VipCard);
             var category = ObjectMapper.Map<VipCardGroups, VipCardsCagoryResponseDto>(data.VipCardGroup);
-            vipCard.Category = category;
+            vipCard?.Category = category;
             result.VipCard = vipCard;
 
             // 订单关联比赛信息
-            if (vipCard.Category == VipCardCategory.Vip)
+            if (vipCard?.Category == VipCardCategory.Vip)
             {
                 var userVipMatchesQueryable = await _userVipMatchesRepository.GetQueryableAsync();
                 var userVipCardsQueryable = await _userVipCardsRepository.GetQueryableAsync();
@@ -331,7 +331,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                 return result;
             }
 
-            if (vipCard.Category == VipCardCategory.MysteryCode)
+            if (vipCard?.Category == VipCardCategory.MysteryCode)
             {
                 var userVipMatchesQueryable = await _userVipMatchesRepository.GetQueryableAsync();
                 var userVipCardsQueryable = await _userVipCardsRepository.GetQueryableAsync();
