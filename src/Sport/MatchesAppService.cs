@@ -168,7 +168,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                               join s in sectionsQuery on m.SectionId equals s.Id
                               select new { Match = m, HomeTeam = t1, VisitTeam = t2, Section = new { s.Id, Name = s.Title, s.No } };
             
-            // The bounds are compared as DateTime ticks against MatchDay, so a null bound adds no
+            // The bounds are compared in MatchDay's unit (ticks since 1970), so a null bound adds no
             // filter.
             var startDate = input.BeginTime?.Ticks - 621355968000000000;
             var endDate = input.EndTime?.Ticks - 621355968000000000;
@@ -745,7 +745,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
         /// index into the list depend on this order. For an unknown DealTime type the list is
         /// empty, even if the start and end types are valid.
         /// </summary>
-        internal static List<DateTime> MatchDataSummaryDealDateTimes(SectionConfigsConfig config, DateTime startTime)
+        internal static List<DateTime> MatchDataSummaryDealDateTimes(SectionConfigsConfig config, DateTime startTime, DateTime? day = null)
         {
             var result = new List<DateTime>();
             switch (config.DealTime.Type)
@@ -756,14 +756,15 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                     int.TryParse(config.DealTime.Value, out int minute);
                     DateTime startMatchMinThan = startTime.AddMinutes(0 - minute);
                     result.Add(startMatchMinThan);
-                    result.Add(GetStartDateTime(config, startTime));
-                    result.Add(GetEndDateTime(config, startTime));
+                    result.Add(GetStartDateTime(config, startTime, day));
+                    result.Add(GetEndDateTime(config, startTime, day));
                     break;
                 case SectionConfigTimeType.DailyBeforeConcurrentGames:
                     // The configured value is a time of day in the form HH:mm:ss, placed on
-                    // today's local date. If parsing fails, the out value is DateTime.MinValue,
+                    // the given day (the back-test passes the kick-off), else on today's local date.
+                    // If parsing fails, the out value is DateTime.MinValue,
                     // which is never at or after startTime, so MinValue is returned unchanged.
-                    DateTime.TryParseExact(DateTime.Now.ToString("yyyy-MM-dd") + " " + config.DealTime.Value, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime dailyBefore);
+                    DateTime.TryParseExact((day ?? DateTime.Now).ToString("yyyy-MM-dd") + " " + config.DealTime.Value, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime dailyBefore);
 
                     // The time moves back one day only once, and only when it is not before
                     // kickoff. Example: a match at 19:30 today with the value "20:00:00" gives
@@ -774,8 +775,8 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         dailyBefore = dailyBefore.AddDays(-1);
                     }
                     result.Add(dailyBefore);
-                    result.Add(GetStartDateTime(config, startTime));
-                    result.Add(GetEndDateTime(config, startTime));
+                    result.Add(GetStartDateTime(config, startTime, day));
+                    result.Add(GetEndDateTime(config, startTime, day));
                     break;
                 default:
                     break;
@@ -787,7 +788,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
         /// This returns DateTime.MinValue for an unknown type or an unparsable daily time. A minute
         /// value is subtracted from the match start.
         /// </summary>
-        private static DateTime GetStartDateTime(SectionConfigsConfig config, DateTime startTime)
+        private static DateTime GetStartDateTime(SectionConfigsConfig config, DateTime startTime, DateTime? day)
         {
             DateTime result = DateTime.MinValue;
             switch (config.StartTime.Type)
@@ -797,7 +798,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                     result = startTime.AddMinutes(0 - minute);
                     break;
                 case SectionConfigTimeType.DailyBeforeConcurrentGames:
-                    DateTime.TryParseExact(DateTime.Now.ToString("yyyy-MM-dd") + " " + config.StartTime.Value, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out result);
+                    DateTime.TryParseExact((day ?? DateTime.Now).ToString("yyyy-MM-dd") + " " + config.StartTime.Value, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out result);
                     if (result >= startTime)
                     {
                         result = result.AddDays(-1);
@@ -813,7 +814,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
         /// This follows the same rules as GetStartDateTime, but reads EndTime. Without a default
         /// case, unknown types still return DateTime.MinValue.
         /// </summary>
-        private static DateTime GetEndDateTime(SectionConfigsConfig config, DateTime startTime)
+        private static DateTime GetEndDateTime(SectionConfigsConfig config, DateTime startTime, DateTime? day)
         {
             DateTime result = DateTime.MinValue;
             switch (config.EndTime.Type)
@@ -823,7 +824,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                     result = startTime.AddMinutes(0 - minute);
                     break;
                 case SectionConfigTimeType.DailyBeforeConcurrentGames:
-                    DateTime.TryParseExact(DateTime.Now.ToString("yyyy-MM-dd") + " " + config.EndTime.Value, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out result);
+                    DateTime.TryParseExact((day ?? DateTime.Now).ToString("yyyy-MM-dd") + " " + config.EndTime.Value, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out result);
                     if (result >= startTime)
                     {
                         result = result.AddDays(-1);
