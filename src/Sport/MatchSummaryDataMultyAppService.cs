@@ -44,7 +44,6 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             var matches = await _matchesRepository.GetQueryableAsync();
             var teams = await _teamsRepository.GetQueryableAsync();
             var sections = await _sectionsRepository.GetQueryableAsync();
-            var multy = await _matchSummaryDataMultyRepository.GetQueryableAsync();
 
             //从赛事开始
             var query = (from x in matches

@@ -57,7 +57,17 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             // match that passed the joins.
             long totalCount = await AsyncExecuter.CountAsync(queryable).ConfigureAwait(false);
 
-            List<MatchesPageResponseDto> dtos = await AsyncExecuter.ToListAsync(queryable.OrderByDescending(r => r.x.MatchDay).PageBy(inputInfo).Select(r => new MatchesPageResponseDto { Id = r.x.Id, MatchDay = r.x.MatchDay, HomeTeam = r.x1.Name, AwayTeam = r.x2.Name, Section = r.x3.Title })).ConfigureAwait(false);
+            List<MatchesPageResponseDto> dtos = await AsyncExecuter.ToListAsync(queryable
+                .OrderByDescending(r => r.x.MatchDay)
+                .PageBy(inputInfo)
+                .Select(r => new MatchesPageResponseDto
+                {
+                    Id = r.x.Id,
+                    MatchDay = r.x.MatchDay,
+                    HomeTeam = r.x1.Name,
+                    AwayTeam = r.x2.Name,
+                    Section = r.x3.Title
+                })).ConfigureAwait(false);
 
             return new PagedResultDto<MatchesPageResponseDto>(
                 totalCount,

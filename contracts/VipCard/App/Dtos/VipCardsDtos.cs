@@ -39,7 +39,7 @@ namespace QuaviNia.XTime.SportAnalyse.VipCard.App.Dtos
     }
 
     /// <summary>
-    /// The category of a card: the card group whose Value is the card's category.
+    /// The category of a card: the card's own group (its GroupId).
     /// </summary>
     public class VipCardsCagoryResponseDto : EntityDto<Guid>
     {
