@@ -30,8 +30,8 @@ public class PayTests
     /// </summary>
     private async Task<Payments> Client(string appId, PaymentType type, string privateKey = null)
     {
-        var client = new ApplicationClients(Guid.NewGuid()) { Title = appId, Config = "{\"PlatformAppId\":\"" + appId + "\"}" };
-        var payment = new Payments(Guid.NewGuid()) { ClientId = client.Id, Type = type, NotifyUrl = "https://x/notify", CertificatePrivateKey = privateKey, CertificatePublicKey = "pub" };
+        var client = Row.New<ApplicationClients>(x => { x.Title = appId; x.Config = "{\"PlatformAppId\":\"" + appId + "\"}"; });
+        var payment = Row.New<Payments>(x => { x.ClientId = client.Id; x.Type = type; x.NotifyUrl = "https://x/notify"; x.CertificatePrivateKey = privateKey; x.CertificatePublicKey = "pub"; });
         await _host.Add(client, payment);
         return payment;
     }
@@ -48,7 +48,7 @@ public class PayTests
         var orders = new[] { await shop.Buy(_host, shop.Vip, 2), await shop.Buy(_host, shop.Site) };
         var tenpay = await Client("wx1", PaymentType.WechatPay);
         var douyin = await Client("tt1", PaymentType.DouYinPay);
-        await _host.Add(new UserLoginProviders(Guid.NewGuid()) { UserId = shop.User, ApplicationClientId = douyin.ClientId, OpenId = "open-1" });
+        await _host.Add(Row.New<UserLoginProviders>(x => { x.UserId = shop.User; x.ApplicationClientId = douyin.ClientId; x.OpenId = "open-1"; }));
         var client = _host.Client(shop.User);
         object DouYin(object orderId) => new { orderId, applicationClientId = douyin.ClientId, paymentId = douyin.Id, microAppSchema = new { path = "pages/order/index", paramsString = "{}" } };
         foreach (var (order, cents) in orders.Zip(new[] { 1980, 30000 }))
@@ -118,7 +118,7 @@ public class PayTests
             Assert.Equal((PaymentStatus.Unpaid, OrderStatus.Pending, (DateTime?)null), (row.PaymentStatus, row.Status, row.PayDate));
         }
 
-        Assert.Equal(404, (await anonymous.Send("POST", DouYin(new Payments(Guid.NewGuid()), "{}"))).Status);
+        Assert.Equal(404, (await anonymous.Send("POST", DouYin(Row.New<Payments>(), "{}"))).Status);
     }
 
     [Fact]

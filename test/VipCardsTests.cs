@@ -177,8 +177,8 @@ public class VipCardsTests
     [Fact]
     public async Task Current_user_info_with_the_latest_valid_card_per_group_through_http()
     {
-        Guid userId = Guid.NewGuid();
-        var user = new IdentityUser(userId, "alice", "a@x.cn") { Name = "Alice" };
+        var user = Row.New<IdentityUser>(x => { x.UserName = "alice"; x.Email = "a@x.cn"; x.Name = "Alice"; });
+        Guid userId = user.Id;
         user.ExtraProperties["Sex"] = 2;
         user.ExtraProperties["Avatar"] = "http://img/a.png";
         var month = Group(Guid.NewGuid(), Guid.NewGuid(), "月卡组");
@@ -200,8 +200,8 @@ public class VipCardsTests
     [Fact]
     public async Task Current_user_info_skips_expired_and_disabled_cards_and_rejects_a_bad_sex()
     {
-        Guid absent = Guid.NewGuid(), badSex = Guid.NewGuid();
-        var user = new IdentityUser(badSex, "bob", null);
+        var user = Row.New<IdentityUser>(x => x.UserName = "bob");
+        Guid absent = Guid.NewGuid(), badSex = user.Id;
         user.ExtraProperties["Sex"] = "male";
         var open = Group(Guid.NewGuid(), Guid.NewGuid(), "开放组");
         var off = Group(open.SportId, open.ChannelId, "停用组", status: CommonStatus.Disabled);

@@ -64,24 +64,18 @@ namespace QuaviNia.XTime.Enum
     public static class EnumExtentions
     {
         /// <summary>
-        /// Lists the members of an enum with their Description (else their name); with <paramref name="withAll"/> a first item "全部" of the default value.
+        /// Lists the members of an enum with their Description (else their name).
         /// </summary>
         public static List<EnumListItem<TEnum>> BuildListItem<TEnum>(bool withAll)
             where TEnum : struct, System.Enum
         {
-            var items = typeof(TEnum).GetFields(BindingFlags.Public | BindingFlags.Static)
+            return typeof(TEnum).GetFields(BindingFlags.Public | BindingFlags.Static)
                 .Select(f => new EnumListItem<TEnum>
                 {
                     Value = (TEnum)f.GetValue(null),
                     Name = f.GetCustomAttribute<DescriptionAttribute>()?.Description ?? f.Name
                 })
                 .ToList();
-            if (withAll)
-            {
-                items.Insert(0, new EnumListItem<TEnum> { Value = default, Name = "全部" });
-            }
-
-            return items;
         }
     }
 }

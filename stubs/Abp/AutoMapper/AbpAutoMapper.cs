@@ -52,13 +52,7 @@ namespace Volo.Abp.AutoMapper
         public List<Type> Profiles { get; } = new List<Type>();
 
         /// <summary>
-        /// Assemblies whose profiles are checked when the mapper is built.
-        /// </summary>
-        public List<Assembly> ValidatedAssemblies { get; } = new List<Assembly>();
-
-        /// <summary>
-        /// Adds every AutoMapper Profile of <typeparamref name="TModule"/>'s assembly; with
-        /// <paramref name="validate"/> every destination member must be mapped.
+        /// Adds every AutoMapper Profile of <typeparamref name="TModule"/>'s assembly.
         /// </summary>
         public void AddMaps<TModule>(bool validate = false)
         {
@@ -70,11 +64,6 @@ namespace Volo.Abp.AutoMapper
                 {
                     Profiles.Add(type);
                 }
-            }
-
-            if (validate && !ValidatedAssemblies.Contains(assembly))
-            {
-                ValidatedAssemblies.Add(assembly);
             }
         }
     }
@@ -103,21 +92,13 @@ namespace Volo.Abp.AutoMapper
 
         private static IMapper Build(AbpAutoMapperOptions options)
         {
-            foreach (Assembly assembly in options.ValidatedAssemblies)
+            return new MapperConfiguration(cfg =>
             {
-                new MapperConfiguration(cfg => AddProfiles(cfg, options.Profiles.Where(p => p.Assembly == assembly)))
-                    .AssertConfigurationIsValid();
-            }
-
-            return new MapperConfiguration(cfg => AddProfiles(cfg, options.Profiles)).CreateMapper();
-        }
-
-        private static void AddProfiles(IMapperConfigurationExpression cfg, IEnumerable<Type> profiles)
-        {
-            foreach (Type profile in profiles)
-            {
-                cfg.AddProfile(profile);
-            }
+                foreach (Type profile in options.Profiles)
+                {
+                    cfg.AddProfile(profile);
+                }
+            }).CreateMapper();
         }
     }
 }

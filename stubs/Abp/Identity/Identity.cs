@@ -31,14 +31,6 @@ namespace Volo.Abp.Identity
         protected IdentityUser()
         {
         }
-
-        public IdentityUser(Guid id, string userName, string email, Guid? tenantId = null)
-            : base(id)
-        {
-            UserName = userName;
-            Email = email;
-            TenantId = tenantId;
-        }
     }
 
     /// <summary>

@@ -23,15 +23,6 @@ namespace QuaviNia.XTime.Site.Application
         /// JSON text, e.g. {"PlatformAppId":"tt0123456789"}.
         /// </summary>
         public string Config { get; set; }
-
-        public ApplicationClients()
-        {
-        }
-
-        public ApplicationClients(Guid id)
-            : base(id)
-        {
-        }
     }
 
     /// <summary>

@@ -44,15 +44,6 @@ namespace QuaviNia.XTime.Site.Application
         /// The provider's public key, used to check notifications.
         /// </summary>
         public string CertificatePublicKey { get; set; }
-
-        public Payments()
-        {
-        }
-
-        public Payments(Guid id)
-            : base(id)
-        {
-        }
     }
 
     /// <summary>

@@ -29,15 +29,6 @@ namespace QuaviNia.XTime.Site.User
         /// The user's id on the client's platform.
         /// </summary>
         public string OpenId { get; set; }
-
-        public UserLoginProviders()
-        {
-        }
-
-        public UserLoginProviders(Guid id)
-            : base(id)
-        {
-        }
     }
 
     /// <summary>
@@ -52,15 +43,6 @@ namespace QuaviNia.XTime.Site.User
         public Guid InviterId { get; set; }
 
         public int Layer { get; set; }
-
-        public UserRelationships()
-        {
-        }
-
-        public UserRelationships(Guid id)
-            : base(id)
-        {
-        }
     }
 
     /// <summary>
