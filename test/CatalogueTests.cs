@@ -181,6 +181,7 @@ public class CatalogueTests
         await _admin.Ok("DELETE", url);
         Assert.Equal(404, (await _admin.Send("POST", url + "/select")).Status);
         Assert.Equal(new[] { "Okooo" }, Titles(await _admin.Ok("GET", page)));
+        Assert.Equal(401, (await _host.Client().Send("POST", "/api/app/source-sites-admin", new { channelId, title = "Anonymous", status = 1 })).Status);
     }
 
     [Fact]

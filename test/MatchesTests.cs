@@ -158,7 +158,7 @@ public class MatchesTests
         Assert.Equal(3, (int)mine[0]["matchStatus"]);
         Assert.Equal(page["items"].Count(), page["items"].Select(x => (Guid)x["id"]).Distinct().Count());
 
-        // A page past the end is empty (and, as the code documents, counts nothing).
+        // A page past the end is empty.
         var past = await _host.Client().Ok("GET", "/api/app/match-summary-data-multy/page?PageIndex=1000000&PageSize=1000");
         Assert.Equal(JTokenType.Array, past["items"].Type);
         Assert.Empty(past["items"]);
@@ -192,7 +192,7 @@ public class MatchesTests
             x => { x.Status = 1; x.HomeTeamScore = 2; x.VisitingTeamScore = 1; x.HomeTeamRedCard = 1; x.VisitingTeamRedCard = 0; x.WinningTeam = 1; x.StartDate = new DateTimeOffset(start).ToUnixTimeSeconds(); },
             x => { x.Status = 2; x.HomeTeamRedCard = 0; x.VisitingTeamRedCard = 0; x.WinningTeam = 2; x.StartDate = new DateTimeOffset(start.AddDays(1)).ToUnixTimeSeconds(); },
             x => { x.Status = 3; x.HomeTeamScore = 0; x.VisitingTeamScore = 0; x.WinningTeam = 3; x.StartDate = new DateTimeOffset(start.AddDays(-1)).ToUnixTimeSeconds(); });
-        var page = await _host.Client().Ok("GET", $"/api/app/matches-admin/page?PageIndex=1&PageSize=10&LeagueCode={section.Code}{filter.Replace("{day}", start.ToString("yyyy-MM-dd"))}");
+        var page = await _host.Client(Guid.NewGuid()).Ok("GET", $"/api/app/matches-admin/page?PageIndex=1&PageSize=10&LeagueCode={section.Code}{filter.Replace("{day}", start.ToString("yyyy-MM-dd"))}");
         Assert.Equal(codes, string.Join(",", page["items"].Select(x => (int)x["code"]).OrderBy(c => c)));
         Assert.Equal(page["items"].Count(), (int)page["totalCount"]);
     }
@@ -258,6 +258,7 @@ public class MatchesTests
             Assert.Equal(403, (await client.Send("PUT", $"/api/app/matches-admin/{Guid.Empty}/{action}", new { })).Status);
             Assert.Equal(404, (await client.Send("PUT", $"/api/app/matches-admin/{Guid.NewGuid()}/{action}", new { })).Status);
         }
+        Assert.Equal(404, (await client.Send("POST", $"/api/app/matches-admin/{Guid.NewGuid()}/select")).Status);
     }
 
     [Fact]
@@ -268,7 +269,7 @@ public class MatchesTests
         var (section, m) = await Seed(false, new[] { PlayType.PlayType3 },
             x => x.MatchDay = Day(oneDay.AddHours(12)),
             x => x.MatchDay = Day(twoDay.AddHours(5)),
-            x => x.MatchDay = Day(DateTime.Today.AddDays(-1)));
+            x => { x.MatchDay = Day(DateTime.Today.AddDays(-1)); x.Status = (int)MatcheStatus.Over; });
         var client = _host.Client(Guid.NewGuid());
         await client.Ok("POST", "/api/app/collect-matches", new { matchId = m[2].Id });
         async Task<JToken> Page(MatchListType type, string more = "") =>
@@ -293,6 +294,8 @@ public class MatchesTests
         // BeginTime and EndTime bound MatchDay in its own unit (local ticks since 1970).
         Assert.Equal(new[] { m[0].Id }, Mine(await Page(MatchListType.All, $"&BeginTime={oneDay:yyyy-MM-dd}T06:00:00&EndTime={oneDay:yyyy-MM-dd}T23:00:00")));
         Assert.Equal(new[] { m[2].Id }, Mine(await Page(MatchListType.All, $"&EndTime={DateTime.Today:yyyy-MM-dd}T00:00:00")));
+        // ContainFinished=false leaves the finished match out.
+        Assert.Equal(new[] { m[1].Id, m[0].Id }, Mine(await Page(MatchListType.All, "&ContainFinished=false")));
     }
 
     [Theory]

@@ -10,6 +10,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
     /// <summary>
     /// 管理员：比赛对应事件表
     /// </summary>
+    [Microsoft.AspNetCore.Authorization.Authorize]
     public class MatchEventsAdminAppService : SportAnalyseAppService, IMatchEventsAdminAppService
     {
         private readonly IMatchEventsRepository _matchEventsRepository;

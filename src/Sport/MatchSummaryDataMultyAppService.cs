@@ -76,10 +76,10 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             // 60, newest Id first.
             var list = await AsyncExecuter.ToListAsync(query.OrderByDescending(x => x.Id).Skip(paginData.SkipCount).Take(paginData.MaxResultCount));
             var matchIds = list.Select(x => x.Id).ToList();
-            // An empty page returns a result with no items and a zero total, and skips the summary
-            // query.
+            // An empty page returns a result with no items and the full total, and skips the
+            // summary query.
             if (!matchIds.Any())
-                return new PagedResultDto<MatchSummaryDataMultyPageResponseDto>();
+                return new PagedResultDto<MatchSummaryDataMultyPageResponseDto>(count, list);
             //再查row数据
             var multyDatas = await AsyncExecuter.ToListAsync((await _matchSummaryDataMultyRepository.GetQueryableAsync())
                 .Where(x => matchIds.Contains(x.MatchId)));

@@ -14,6 +14,7 @@ using Microsoft.Extensions.Logging;
 
 namespace QuaviNia.XTime.SportAnalyse.Sport
 {
+    [Microsoft.AspNetCore.Authorization.Authorize]
     public partial class MatchesAdminAppService : SportAnalyseAppService, IMatchesAdminAppService
     {
         private readonly IMatchesRepository _matchesRepository;
@@ -301,9 +302,12 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         join section in sections on match.SectionId equals section.Id
                         select new { match, homeTeam, guestTeam, section };
 
-            // FirstOrDefault returns null for an unknown id or for a match whose joins fail, and
-            // response is dereferenced below without a check.
+            // FirstOrDefault returns null for an unknown id or for a match whose joins fail: not found.
             var response = query.Where(x => x.match.Id == id).FirstOrDefault();
+            if (response == null)
+            {
+                throw new DataNotExistsErrorException("match");
+            }
             // The whole summary table is loaded and then filtered in memory by match id and play
             // type.
             var datas = await _matchSummaryDatasRepository.GetListAsync();

@@ -175,7 +175,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
 
             // 首先构建完整的过滤条件
             searchQuery = searchQuery.Where(w => w.Match.IsDeleted == false)
-                .WhereIf(input.ContainFinished == false, w => w.Match.MatchDay >= 2)
+                .WhereIf(input.ContainFinished == false, w => w.Match.Status != (int)MatcheStatus.Over)
                 .WhereIf(startDate.HasValue, w => w.Match.MatchDay >= startDate)
                 .WhereIf(endDate.HasValue, w => w.Match.MatchDay <= endDate)
                 .WhereIf(sectionId.HasValue == true, w => w.Match.SectionId == sectionId);

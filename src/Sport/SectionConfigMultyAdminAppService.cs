@@ -19,6 +19,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
     /// Admin service for per-bookmaker settings keyed by league, play type and company, with
     /// paging, bulk upsert, lookups, update and delete.
     /// </summary>
+    [Microsoft.AspNetCore.Authorization.Authorize]
     public class SectionConfigMultyAdminAppService : SportAnalyseAppService, ISectionConfigMultyAdminAppService
     {
         private readonly ISectionConfigMultyRepository _sectionConfigMultyRepository;

@@ -20,6 +20,7 @@ using QuaviNia.XTime.SportAnalyse.Sport.Manager;
 
 namespace QuaviNia.XTime.SportAnalyse.Sport
 {
+    [Microsoft.AspNetCore.Authorization.Authorize]
     public partial class SectionConfigsAdminAppService : SportAnalyseAppService, ISectionConfigsAdminAppService
     {
         private readonly ISectionConfigsRepository _sectionConfigsRepository;
@@ -357,10 +358,13 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         List<MatchDatasDto> data = (from x in matchDatas
                                                     where x.SectionId == sectionId && x.CompanyId == company.Id && x.Type == type
                                                     select x).ToList();
-                        // The saved config is always scored with the football routine, whatever
-                        // the sport. An empty company list is passed with isUsing set to true, so
-                        // the entry is tagged Use.
-                        SectionConfigsTestResponseDtoTypeResult typeResult = await CalculationRightCount(company, new List<Guid>(), matcheDtos, data, type, config, true).ConfigureAwait(false);
+                        // The saved config is scored with the basketball or football routine by
+                        // sport code, as the draft is. An empty company list is passed with isUsing
+                        // set to true, so the entry is tagged Use.
+                        Sports sport = await _sportsRepository.FirstOrDefaultAsync(x => x.Id == matcheDtos[0].SportId).ConfigureAwait(false);
+                        SectionConfigsTestResponseDtoTypeResult typeResult = sport?.Code.ToLower() == "basketball"
+                            ? await BasketballCalculationRightCount(company, new List<Guid>(), matcheDtos, data, type, config, true).ConfigureAwait(false)
+                            : await CalculationRightCount(company, new List<Guid>(), matcheDtos, data, type, config, true).ConfigureAwait(false);
                         typeResultDto.CompanyResults.Add(typeResult);
                     }
                 }

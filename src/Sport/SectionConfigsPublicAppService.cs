@@ -61,11 +61,11 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             var filteredItems = await AsyncExecuter.ToListAsync(query
                 .OrderByDescending(o => o.Sections.SectionDatetime).Skip(pagedRequest.SkipCount).Take(pagedRequest.MaxResultCount));
             
-            // An empty page returns a null item list with a total of zero, even when the skip
-            // count simply ran past the last row.
+            // An empty page returns an empty item list with the full total, so a skip count past
+            // the last row still tells how many rows there are.
             if (filteredItems == null || filteredItems.Count <= 0)
             {
-                return new PagedResultDto<SectionConfigsPageDto>() { TotalCount = 0, Items = null };
+                return new PagedResultDto<SectionConfigsPageDto>() { TotalCount = totalCount, Items = new List<SectionConfigsPageDto>() };
             }
 
             List<SectionConfigsPageDto> result = new List<SectionConfigsPageDto>();

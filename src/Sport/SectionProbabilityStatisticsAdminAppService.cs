@@ -15,6 +15,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
     /// Admin variant of the statistics pager: it returns the full hit counts and identifiers, and
     /// also records new statistics rows.
     /// </summary>
+    [Microsoft.AspNetCore.Authorization.Authorize]
     public class SectionProbabilityStatisticsAdminAppService : SportAnalyseAppService, ISectionProbabilityStatisticsAdminAppService
     {
         private readonly ISectionProbabilityStatisticsRepository _sectionProbabilityStatisticsRepository;

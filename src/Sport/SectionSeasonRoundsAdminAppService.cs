@@ -10,6 +10,7 @@ using QuaviNia.XTime.SportAnalyse.Sport.Manager;
 
 namespace QuaviNia.XTime.SportAnalyse.Sport
 {
+    [Microsoft.AspNetCore.Authorization.Authorize]
     public class SectionSeasonRoundsAdminAppService : SportAnalyseAppService, ISectionSeasonRoundsAdminAppService
     {
         private readonly ISectionSeasonRoundsRepository _sectionSeasonRoundsRepository;

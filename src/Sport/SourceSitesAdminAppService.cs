@@ -18,6 +18,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
     /// <summary>
     /// 资源站 - 后台服务
     /// </summary>
+    [Microsoft.AspNetCore.Authorization.Authorize]
     public class SourceSitesAdminAppService : SportAnalyseAppService, ISourceSitesAppService
     {
         private readonly ISourceSitesRepository _sourceSitesRepository;

@@ -14,6 +14,7 @@ using QuaviNia.XTime.SportAnalyse.VipCard.Manager;
 
 namespace QuaviNia.XTime.SportAnalyse.VipCard
 {
+    [Microsoft.AspNetCore.Authorization.Authorize]
     public class VipCardsAdminAppService : SportAnalyseAppService, IVipCardsAdminAppService
     {
         private readonly IVipCardsRepository _vipCardsRepository;
