@@ -6,7 +6,7 @@ using QuaviNia.XTime.SportAnalyse.Order.Dtos;
 
 namespace QuaviNia.XTime.SportAnalyse.Order
 {
-    [Authorize("SportAnalyse.OrderPayments.Create")]
+    [Authorize("SportAnalyse.OrderPayments")]
     public class OrderPaymentsAppService : CrudAppService<OrderPayments, OrderPaymentsDto, Guid, PagedAndSortedResultRequestDto, OrderPaymentsCreateDto, OrderPaymentsUpdateDto>, IOrderPaymentsAppService
     {
         private readonly IOrderPaymentsRepository _repository;

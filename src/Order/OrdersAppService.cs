@@ -217,9 +217,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                     if (temp != null)
                     {
                         result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                        result.Match.HomeTeam = new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                        result.Match.VisitingTeam = new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                        result.Match.Section = new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                        result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
+                        result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
+                        result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
 
                     }
                 }
@@ -274,9 +274,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                         if (temp != null)
                         {
                             result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                            result.Match.HomeTeam = new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                            result.Match.VisitingTeam = new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                            result.Match.Section = new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                            result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
+                            result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
+                            result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
                         }
                     }
                 }
@@ -323,9 +323,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                     if (temp != null)
                     {
                         result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                        result.Match.HomeTeam = new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                        result.Match.VisitingTeam = new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                        result.Match.Section = new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                        result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
+                        result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
+                        result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
                     }
                 }
                 return result;
@@ -385,9 +385,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                     if (temp != null)
                     {
                         result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                        result.Match.HomeTeam = new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                        result.Match.VisitingTeam = new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                        result.Match.Section = new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                        result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
+                        result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
+                        result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
                     }
                 }
                 else if (userVipCardsQueryable.Any(x => x.UserId == vipUserId))
@@ -441,9 +441,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                         if (temp != null)
                         {
                             result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                            result.Match.HomeTeam = new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                            result.Match.VisitingTeam = new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                            result.Match.Section = new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                            result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
+                            result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
+                            result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
                         }
                     }
                 }
@@ -490,9 +490,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                     if (temp != null)
                     {
                         result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                        result.Match.HomeTeam = new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                        result.Match.VisitingTeam = new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                        result.Match.Section = new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                        result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
+                        result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
+                        result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
                     }
                 }
                 return result;
@@ -596,9 +596,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
 
                     x.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(match.Match);
 
-                    x.Match.HomeTeam = new() { Id = match.HomeTeam.Id, Title = match.HomeTeam.Title, ICO = match.HomeTeam.ICO };
-                    x.Match.VisitingTeam = new() { Id = match.VisitingTeam.Id, Title = match.VisitingTeam.Title, ICO = match.VisitingTeam.ICO };
-                    x.Match.Section = new() { Id = match.Section.Id, Title = match.Section.Title, ICO = match.Section.ICO };
+                    x.Match.HomeTeam = match.HomeTeam == null ? null : new() { Id = match.HomeTeam.Id, Title = match.HomeTeam.Title, ICO = match.HomeTeam.ICO };
+                    x.Match.VisitingTeam = match.VisitingTeam == null ? null : new() { Id = match.VisitingTeam.Id, Title = match.VisitingTeam.Title, ICO = match.VisitingTeam.ICO };
+                    x.Match.Section = match.Section == null ? null : new() { Id = match.Section.Id, Title = match.Section.Title, ICO = match.Section.ICO };
                 });
 
                 result = new PagedResultDto<OrdersVipCardCategoryPageResponseDto>(totalCount, list);
