@@ -112,7 +112,7 @@ public class PayTests
         var anonymous = _host.Client();
         foreach (var order in orders)
         {
-            Assert.Equal("SUCCESS", (string)(await anonymous.Ok("POST", TenPay(tenpay, $"{{\"out_trade_no\":\"{order["no"]}\",\"transaction_id\":\"t\"}}")))["code"]);
+            Assert.Equal("FAIL", (string)(await anonymous.Ok("POST", TenPay(tenpay, $"{{\"out_trade_no\":\"{order["no"]}\",\"transaction_id\":\"t\"}}")))["code"]);
             Assert.Equal("FAIL", (string)(await anonymous.Ok("POST", DouYin(douyin, $"{{\"out_order_no\":\"{order["no"]}\"}}")))["code"]);
             var row = await Order((Guid)order["id"]);
             Assert.Equal((PaymentStatus.Unpaid, OrderStatus.Pending, (DateTime?)null), (row.PaymentStatus, row.Status, row.PayDate));
@@ -134,7 +134,7 @@ public class PayTests
             TenpayPayStandIn.PaidAnswer = x => x.PaymentId == tenpay.Id;
             DouYinPayPublicStandIn.PaidAnswer = x => x.Content.Contains((string)match["no"]);
             var anonymous = _host.Client();
-            await anonymous.Ok("POST", TenPay(tenpay, $"{{\"out_trade_no\":\"{site["no"]}\",\"transaction_id\":\"wx-t1\",\"success_time\":\"2025-03-01T10:00:00+08:00\"}}"));
+            Assert.Equal("SUCCESS", (string)(await anonymous.Ok("POST", TenPay(tenpay, $"{{\"out_trade_no\":\"{site["no"]}\",\"transaction_id\":\"wx-t1\",\"success_time\":\"2025-03-01T10:00:00+08:00\"}}")))["code"]);
             Assert.Equal("SUCCESS", (string)(await anonymous.Ok("POST", DouYin(douyin, $"{{\"out_order_no\":\"{match["no"]}\"}}")))["code"]);
         }
         finally

@@ -166,8 +166,8 @@ namespace QuaviNia.XTime.SportAnalyse.Pay
             }
             return new JsonResult(new
             {
-                Code = "SUCCESS",
-                Message = "成功"
+                Code = result.Result ? "SUCCESS" : "FAIL",
+                Message = result.Result ? "成功" : "失败"
             });
         }
 
