@@ -36,7 +36,8 @@ namespace QuaviNia.XTime.SportAnalyse.VipCard
                 // only when non-empty.
                 var query = queryable.Where(x => x.SportId == input.SportId)
                     .WhereIf(input.Status.HasValue, x => x.Status == input.Status)
-                    .WhereIf(!string.IsNullOrEmpty(input.Keyword), x => x.Title.Contains(input.Keyword));
+                    .WhereIf(!string.IsNullOrEmpty(input.Keyword), x => x.Title.Contains(input.Keyword))
+                    .OrderByDescending(x => x.Sort).ThenBy(x => x.Id);
 
                 // Count runs on the filtered query before paging, so the total covers every
                 // matching group, not just this page.
