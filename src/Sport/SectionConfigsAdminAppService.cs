@@ -324,6 +324,8 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 Type = type,
                 CompanyResults = new List<SectionConfigsTestResponseDtoTypeResult>()
             };
+            // The section's sport, read once, chooses the routine for saved configs below.
+            Sports sport = await _sportsRepository.FirstOrDefaultAsync(x => x.Id == matcheDtos[0].SportId).ConfigureAwait(false);
             foreach (CompaniesDto company in allCompanyDtos)
             {
                 // Draft scoring chooses the football or basketball path by sport code, through
@@ -361,7 +363,6 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         // The saved config is scored with the basketball or football routine by
                         // sport code, as the draft is. An empty company list is passed with isUsing
                         // set to true, so the entry is tagged Use.
-                        Sports sport = await _sportsRepository.FirstOrDefaultAsync(x => x.Id == matcheDtos[0].SportId).ConfigureAwait(false);
                         SectionConfigsTestResponseDtoTypeResult typeResult = sport?.Code.ToLower() == "basketball"
                             ? await BasketballCalculationRightCount(company, new List<Guid>(), matcheDtos, data, type, config, true).ConfigureAwait(false)
                             : await CalculationRightCount(company, new List<Guid>(), matcheDtos, data, type, config, true).ConfigureAwait(false);
