@@ -1,4 +1,3 @@
-#nullable disable
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -75,30 +74,24 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 {
                     throw new ParameterValueErrorException("CompanyIds");
                 }
-                using (List<Guid>.Enumerator enumerator = input.SectionIds.GetEnumerator())
+                foreach (Guid sectionId in input.SectionIds)
                 {
-                    while (enumerator.MoveNext())
+                    foreach (Guid companyId in input.CompanyIds)
                     {
-                        Guid sectionId = enumerator.Current;
-                        using List<Guid>.Enumerator enumerator2 = input.CompanyIds.GetEnumerator();
-                        while (enumerator2.MoveNext())
+                        // The first lookup matches section, company and play type. It exists
+                        // only to carry the old TestResult over to the new row before deleting
+                        // the exact match.
+                        SectionConfigs oldConfig = await _sectionConfigsRepository.FirstOrDefaultAsync(x => x.SectionId == sectionId && x.CompanyId == companyId && x.Type == input.Type).ConfigureAwait(false);
+                        string oldTestResult = string.Empty;
+                        if (oldConfig != null)
                         {
-                            Guid companyId = enumerator2.Current;
-                            // The first lookup matches section, company and play type. It exists
-                            // only to carry the old TestResult over to the new row before deleting
-                            // the exact match.
-                            SectionConfigs oldConfig = await _sectionConfigsRepository.FirstOrDefaultAsync(x => x.SectionId == sectionId && x.CompanyId == companyId && x.Type == input.Type).ConfigureAwait(false);
-                            string oldTestResult = string.Empty;
-                            if (oldConfig != null)
-                            {
-                                oldTestResult = oldConfig.TestResult;
-                                await _sectionConfigsRepository.DeleteAsync(oldConfig, true).ConfigureAwait(false);
-                            }
-                            // The new row receives the TestResult of the deleted row with the same
-                            // company, or an empty string when there was none.
-                            SectionConfigs model = await _sectionConfigsManager.CreateAsync(base.CurrentTenant.Id, sectionId, input.Type, companyId, JsonHelper.SerializeObject(input.Config), oldTestResult).ConfigureAwait(false);
-                            model = await _sectionConfigsRepository.InsertAsync(model, true).ConfigureAwait(false);
+                            oldTestResult = oldConfig.TestResult;
+                            await _sectionConfigsRepository.DeleteAsync(oldConfig, true).ConfigureAwait(false);
                         }
+                        // The new row receives the TestResult of the deleted row with the same
+                        // company, or an empty string when there was none.
+                        SectionConfigs model = await _sectionConfigsManager.CreateAsync(CurrentTenant.Id, sectionId, input.Type, companyId, JsonHelper.SerializeObject(input.Config), oldTestResult).ConfigureAwait(false);
+                        model = await _sectionConfigsRepository.InsertAsync(model, true).ConfigureAwait(false);
                     }
                 }
                 response.Result = true;
@@ -120,7 +113,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             {
                 throw new DataNotExistsErrorException("SectionConfigs");
             }
-            return base.ObjectMapper.Map<SectionConfigs, SectionConfigsDto>(config);
+            return ObjectMapper.Map<SectionConfigs, SectionConfigsDto>(config);
         }
 
         public virtual async Task<SectionConfigsDto> SelectAsync(Guid sectionId, PlayType playType)
@@ -130,7 +123,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             {
                 throw new DataNotExistsErrorException("SectionConfigs");
             }
-            return base.ObjectMapper.Map<SectionConfigs, SectionConfigsDto>(config);
+            return ObjectMapper.Map<SectionConfigs, SectionConfigsDto>(config);
         }
 
         public virtual async Task<List<SectionConfigsDto>> SelectAsync(SectionConfigBySectionRequestDto input)
@@ -140,7 +133,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             {
                 throw new DataNotExistsErrorException("SectionConfigs");
             }
-            return base.ObjectMapper.Map<List<SectionConfigs>, List<SectionConfigsDto>>(configs);
+            return ObjectMapper.Map<List<SectionConfigs>, List<SectionConfigsDto>>(configs);
         }
 
         public virtual async Task DeleteAsync(Guid id)
@@ -192,19 +185,15 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             // Only companies whose Status is 1 take part, and every such company is tested, not
             // just those listed in CompanyIds. CompanyIds only marks results as Selected or
             // Unselected.
-            List<Companies> allCompanies = await _companiesRepository.GetListAsync(x => (int)x.Status == 1).ConfigureAwait(false);
-            List<CompaniesDto> allCompanyDtos = base.ObjectMapper.Map<List<Companies>, List<CompaniesDto>>(allCompanies);
+            List<Companies> allCompanies = await _companiesRepository.GetListAsync(x => x.Status == SportAnalyse.Public.CommonStatus.Normal).ConfigureAwait(false);
+            List<CompaniesDto> allCompanyDtos = ObjectMapper.Map<List<Companies>, List<CompaniesDto>>(allCompanies);
             List<SectionConfigsTestResponseDto> resultList = new List<SectionConfigsTestResponseDto>();
-            using (List<Sections>.Enumerator enumerator = sections.GetEnumerator())
+            foreach (Sections section in sections)
             {
-                while (enumerator.MoveNext())
+                SectionConfigsTestResponseDto result = await TestSingalSectionAsync(section.Id, section.Title, allCompanyDtos, input).ConfigureAwait(false);
+                if (result != null)
                 {
-                    Sections section = enumerator.Current;
-                    SectionConfigsTestResponseDto result = await TestSingalSectionAsync(section.Id, section.Title, allCompanyDtos, input).ConfigureAwait(false);
-                    if (result != null)
-                    {
-                        resultList.Add(result);
-                    }
+                    resultList.Add(result);
                 }
             }
             return resultList;
@@ -236,25 +225,21 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 // Returns null, not an empty list, when no sections are found.
                 return null;
             }
-            List<Companies> allCompanies = await _companiesRepository.GetListAsync(x => (int)x.Status == 1).ConfigureAwait(false);
-            List<CompaniesDto> allCompanyDtos = base.ObjectMapper.Map<List<Companies>, List<CompaniesDto>>(allCompanies);
+            List<Companies> allCompanies = await _companiesRepository.GetListAsync(x => x.Status == SportAnalyse.Public.CommonStatus.Normal).ConfigureAwait(false);
+            List<CompaniesDto> allCompanyDtos = ObjectMapper.Map<List<Companies>, List<CompaniesDto>>(allCompanies);
             List<SectionConfigsTestResponseDto> resultList = new List<SectionConfigsTestResponseDto>();
-            using (List<Sections>.Enumerator enumerator = sections.GetEnumerator())
+            foreach (Sections section in sections)
             {
-                while (enumerator.MoveNext())
+                SectionConfigsTestRequestDto request = new SectionConfigsTestRequestDto
                 {
-                    Sections section = enumerator.Current;
-                    SectionConfigsTestRequestDto request = new SectionConfigsTestRequestDto
-                    {
-                        MatchesCount = input.MatchesCount,
-                        Config = null,
-                        Type = input.Type
-                    };
-                    SectionConfigsTestResponseDto result = await TestSingalSectionAsync(section.Id, section.Title, allCompanyDtos, request).ConfigureAwait(false);
-                    if (result != null)
-                    {
-                        resultList.Add(result);
-                    }
+                    MatchesCount = input.MatchesCount,
+                    Config = null,
+                    Type = input.Type
+                };
+                SectionConfigsTestResponseDto result = await TestSingalSectionAsync(section.Id, section.Title, allCompanyDtos, request).ConfigureAwait(false);
+                if (result != null)
+                {
+                    resultList.Add(result);
                 }
             }
             return resultList;
@@ -307,7 +292,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             }
             
             // 转换数据数据
-            List<MatchDatasDto> matchDatas = base.ObjectMapper.Map<List<MatchDatas>, List<MatchDatasDto>>(datas);
+            List<MatchDatasDto> matchDatas = ObjectMapper.Map<List<MatchDatas>, List<MatchDatasDto>>(datas);
             
             List<SectionConfigs> typeConfigs = await _sectionConfigsRepository.GetListAsync(x => x.SectionId == sectionId && x.IsDeleted == false).ConfigureAwait(false);
             
@@ -410,11 +395,10 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
 
             // Any sport code other than basketball, including an unknown one, falls through to the
             // football scorer. A null Code would throw here.
-            string lowerInvariant = sport.Code.ToLower();
-            string text = lowerInvariant;
-            if (!(text == "football"))
+            string code = sport.Code.ToLower();
+            if (code != "football")
             {
-                if (text == "basketball")
+                if (code == "basketball")
                 {
                     return await BasketballCalculationRightCount(company, companyIds, matches, datas, type, config).ConfigureAwait(false);
                 }
@@ -467,12 +451,11 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 {
                     continue;
                 }
-                PlayType playType = type;
-                if (playType != PlayType.PlayType3)
+                if (type != PlayType.PlayType3)
                 {
-                    if (playType != PlayType.PlayType1)
+                    if (type != PlayType.PlayType1)
                     {
-                        if (playType != PlayType.PlayType2)
+                        if (type != PlayType.PlayType2)
                         {
                             continue;
                         }
@@ -746,12 +729,11 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 {
                     continue;
                 }
-                PlayType playType = type;
-                if (playType != PlayType.PlayType3)
+                if (type != PlayType.PlayType3)
                 {
-                    if (playType != PlayType.PlayType1)
+                    if (type != PlayType.PlayType1)
                     {
-                        if (playType != PlayType.PlayType2)
+                        if (type != PlayType.PlayType2)
                         {
                             continue;
                         }
