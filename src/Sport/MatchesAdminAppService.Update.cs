@@ -152,7 +152,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             if (!input.IsAdditional)
             {
                 _logger.LogInformation("--------------!input.IsAdditional");
-                match = await _matchesManager.UpdatePlayNoAsync(match, JsonHelper.SerializeObject((List<List<object>>)input.PlayNo));
+                match = await _matchesManager.UpdatePlayNoAsync(match, JsonHelper.SerializeObject(input.PlayNo));
                 _logger.LogInformation("--------------match:" + JsonHelper.SerializeObject(match));
             }
             else
@@ -168,8 +168,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 }
                 _logger.LogInformation("--------------currentPlayNo:" + JsonHelper.SerializeObject(currentPlayNo));
                 List<List<object>> newPlayNo = new();
-                // The cast throws if PlayNo is not actually a List<List<object>>.
-                newPlayNo.AddRange((List<List<object>>)input.PlayNo);
+                newPlayNo.AddRange(input.PlayNo);
                 _logger.LogInformation("--------------newPlayNo1:" + JsonHelper.SerializeObject(newPlayNo));
 
                 foreach (var item in currentPlayNo)

@@ -9,9 +9,6 @@ using QuaviNia.XTime.SportAnalyse.Sport.Admin.Dtos;
 using QuaviNia.XTime.SportAnalyse.Enum;
 using Microsoft.Extensions.Logging;
 
-// XTime_IMPORT_MARKER_START
-// XTime_IMPORT_MARKER_END
-
 namespace QuaviNia.XTime.SportAnalyse.Sport
 {
     [Microsoft.AspNetCore.Authorization.Authorize]
@@ -25,7 +22,6 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
         private readonly ILogger<MatchesAdminAppService> _logger;
         private readonly Helper.MatchHelper _matchHelper = new();
 
-        // XTime_CTOR_MARKER_START
         public MatchesAdminAppService(IMatchesRepository matchesRepository, ITeamsRepository teamsRepository, ISectionsRepository sectionsRepository, IMatchSummaryDatasRepository matchSummaryDatasRepository, SportAnalyse.Sport.Manager.MatchesManager matchesManager, ILogger<MatchesAdminAppService> logger)
         {
             _matchesRepository = matchesRepository;
@@ -35,7 +31,6 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             _matchesManager = matchesManager;
             _logger = logger;
         }
-        // XTime_CTOR_MARKER_END
 
         public virtual async Task<PagedResultDto<MatchesPageResponseDto>> GetPageAsync(MatchesPageRequestDto input)
         {
@@ -71,15 +66,15 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 // as having no score.
                 if (input.ImmediatelyStatus == 3)
                 {
-                    query = query.Where(x => x.match.Status == 3);
+                    query = query.Where(x => x.match.Status == (int)MatcheStatus.Over);
                 }
                 if (input.ImmediatelyStatus == 2)
                 {
-                    query = query.Where(x => x.match.HomeTeamScore == null && x.match.Status != 3);
+                    query = query.Where(x => x.match.HomeTeamScore == null && x.match.Status != (int)MatcheStatus.Over);
                 }
                 if (input.ImmediatelyStatus == 1)
                 {
-                    query = query.Where(x => x.match.HomeTeamScore != null && x.match.Status != 3);
+                    query = query.Where(x => x.match.HomeTeamScore != null && x.match.Status != (int)MatcheStatus.Over);
                 }
             }
             if (input.HomeTeamName.NotNullOrWhiteSpace())
@@ -321,7 +316,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 PlayType.WhoGetsFirstTrushAfter70Minutes,
                 PlayType.IsPenaltyIn
             };
-            List<MatchSummaryDatas> matchSummaryDatas = datas.Where(x => playTypeList.Contains((PlayType)x.Type) && x.MatchId == id).ToList();            
+            List<MatchSummaryDatas> matchSummaryDatas = datas.Where(x => playTypeList.Contains(x.Type) && x.MatchId == id).ToList();            
             return new MatchesResponseDto()
             {
                 MoreInfo = response.match.MoreInfo,
