@@ -65,8 +65,8 @@ public class SectionsAdminAppService : SportAnalyseAppService, ISectionsAdminApp
         // Each filter applies only when its input is set; a null or empty list of regions means no
         // region filter, not an empty result.
         var data = page
-            .WhereIf(input.IsHot != null, x => (bool?)x.Section.IsHot == input.IsHot)
-            .WhereIf(input.Status != null, x => (int?)x.Section.Status == (int?)input.Status)
+            .WhereIf(input.IsHot != null, x => x.Section.IsHot == input.IsHot)
+            .WhereIf(input.Status != null, x => x.Section.Status == input.Status)
             .WhereIf(input.Regions != null && input.Regions.Any(), x => input.Regions.Contains(x.Section.RegionId))
             .WhereIf(!string.IsNullOrEmpty(input.Keyword), s => s.Section.Title.Contains(input.Keyword));
 

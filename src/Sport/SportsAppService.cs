@@ -42,7 +42,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 var query = (await _sportsRepository.GetQueryableAsync()
                         .ConfigureAwait(false))
                     .Where(x => x.ChannelId == input.ChannelId)
-                    .Where(x => (int)x.Status == 1)
+                    .Where(x => x.Status == SportAnalyse.Public.CommonStatus.Normal)
                     .WhereIf(!string.IsNullOrEmpty(input.Keyword), s => s.Title.Contains(input.Keyword))
                     .OrderByDescending(x => x.Sort);
 

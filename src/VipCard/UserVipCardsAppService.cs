@@ -53,7 +53,7 @@ public class UserVipCardsAppService : SportAnalyseAppService, IUserVipCardsAppSe
         // 首先，计算每个会员卡的优先级
         var kind = from vipCard in await _vipCardsRepository.GetQueryableAsync() where vipCard.GroupId == input.VipGroupId select vipCard;
 
-        var queryFinal = (from c in query select c).OrderBy(x => (int)x.userVipCard.Status == 2 ? 1 : 0) // 首先按 Status 排序，生效中的优先
+        var queryFinal = (from c in query select c).OrderBy(x => x.userVipCard.Status == UserVipCardStatus.Expired ? 1 : 0) // 首先按 Status 排序，生效中的优先
              .ThenBy(x => kind.Contains(x.vipCard) ? 0 : 1) // 其次按VIP等级排序，配置的套餐会员优先
              .ThenByDescending(x => x.vipCard.Sort) // 其次按卡片序号排序，大的优先
              .Select(x => new UserVipCardsPageResponseDto { StartTime = x.userVipCard.StartTime, EndTime = x.userVipCard.EndDate, Id = x.userVipCard.Id, IsAutoRenew = x.userVipCard.IsAutoRenew, MatchCount = x.userVipCard.MatchCount, RenewPeriod = x.userVipCard.RenewPeriod, RenewPrice = x.userVipCard.RenewPrice, Status = x.userVipCard.Status, UserId = x.userVipCard.UserId, VipId = x.userVipCard.VipCardId, VipNumber = x.userVipCard.VipNumber, TenpayContractCode = x.userVipCard.TenpayContractCode, TenpayContractId = x.userVipCard.TenpayContractId })
