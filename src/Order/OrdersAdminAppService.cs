@@ -70,7 +70,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
             var vipCardGroupsQueryable = await _vipCardGroupsRepository.GetQueryableAsync().ConfigureAwait(false);
             // Inner joins: an order whose goods is not a card, or whose card group is missing,
             // returns null here even though the order exists.
-            var queryableLeftJoin = from o in queryable
+            var queryableJoin = from o in queryable
                                     join v in vipCardsQueryable on o.GoodsId equals v.Id
                                     join g in vipCardGroupsQueryable on v.GroupId equals g.Id
                                     select new
@@ -79,7 +79,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                         v,
                                         g
                                     };
-            var dto = await AsyncExecuter.FirstOrDefaultAsync(queryableLeftJoin.Where(x => x.o.Id == id));
+            var dto = await AsyncExecuter.FirstOrDefaultAsync(queryableJoin.Where(x => x.o.Id == id));
             // Only the order part of the joined row is mapped; the card and group serve to require
             // that they exist.
             return dto == null ? null : ObjectMapper.Map<Orders, OrdersDto>(dto.o);
@@ -98,7 +98,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
             var vipCardGroupsQueryable = await _vipCardGroupsRepository.GetQueryableAsync().ConfigureAwait(false);
             // Inner joins: orders whose goods id is not a card, or whose card has no existing
             // group, are excluded from both the count and the page.
-            var queryableLeftJoin = from o in queryable
+            var queryableJoin = from o in queryable
                                     join v in vipCardsQueryable on o.GoodsId equals v.Id
                                     join g in vipCardGroupsQueryable on v.GroupId equals g.Id
                                     select new
@@ -109,7 +109,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                                     };
 
             //构建过滤条件
-            var queryableResult = queryableLeftJoin
+            var queryableResult = queryableJoin
                 .WhereIf(input.UserId != null, x => x.o.CreatorId == input.UserId)
                 .WhereIf(input.PayState != null, x => x.o.PaymentStatus == input.PayState)
                 .WhereIf(input.Category != null, x => x.v.Category == input.Category);
@@ -169,7 +169,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                 var sectionQueryable = await _sectionsRepository.GetQueryableAsync().ConfigureAwait(false);
                 // Inner joins: a match whose home team, visiting team or section is missing is
                 // dropped, so its order is returned without match details.
-                var matchQueryableLeftJoin = from m in matchQueryable
+                var matchQueryableJoin = from m in matchQueryable
                                              join ht in teamQueryable
                                           on m.HomeTeamId equals ht.Id
                                              join vt in teamQueryable
@@ -186,7 +186,7 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                 // Match ids are compared as strings because the order stores the match id in
                 // AdditionalInfo as text; an AdditionalInfo that is not an exact id string simply
                 // finds no match.
-                var matchList = await AsyncExecuter.ToListAsync(matchQueryableLeftJoin.Where(x => orderMatches.Contains(x.Match.Id.ToString())));
+                var matchList = await AsyncExecuter.ToListAsync(matchQueryableJoin.Where(x => orderMatches.Contains(x.Match.Id.ToString())));
                 dtoListTmp.ForEach(x =>
                 {
                     // Orders that are not match passes, or whose match was not found, keep Match

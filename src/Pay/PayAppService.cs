@@ -78,7 +78,7 @@ public class PayAppService : SportAnalyseAppService, IPayAppService
             throw new DataNotExistsErrorException("Order");
         }
         var userLoginProvider = await _userLoginProvidersAppService.SelectAsync(input.ApplicationClientId).ConfigureAwait(false);
-        var doyYinPayInput = new CreatePayOrderRequestDto
+        var douYinPayInput = new CreatePayOrderRequestDto
         {
             OrderNo = order.No,
             Amount = (int)(order.TotalPayMoney * 100),
@@ -95,7 +95,7 @@ public class PayAppService : SportAnalyseAppService, IPayAppService
             Synopsis = order.No,
             ValidTime = 1800
         };
-        var result = await _payAppService.CreateOrderByJsapiAsync(doyYinPayInput).ConfigureAwait(false);
+        var result = await _payAppService.CreateOrderByJsapiAsync(douYinPayInput).ConfigureAwait(false);
         return result;
     }
 
@@ -167,19 +167,19 @@ public class PayAppService : SportAnalyseAppService, IPayAppService
         return ret;
     }
 
-    private static string GetSign(List<string> data, requestOrderData data2, String privateKeyStr)
+    private static string GetSign(List<string> data, requestOrderData requestOrder, String privateKeyStr)
     {
         string s = "";
-        foreach (string data1 in data)
+        foreach (string line in data)
         {
-            s += data1 + "\n";
+            s += line + "\n";
 
         }
-        s += Newtonsoft.Json.JsonConvert.SerializeObject(data2) + "\n";
-        var s1 = GetS(s, privateKeyStr);
-        return s1;
+        s += Newtonsoft.Json.JsonConvert.SerializeObject(requestOrder) + "\n";
+        var signature = GetPemSignature(s, privateKeyStr);
+        return signature;
     }
-    private static string GetS(string sDataIn, String privateKeyStr)
+    private static string GetPemSignature(string sDataIn, String privateKeyStr)
     {
         TextReader rdr = new StringReader(privateKeyStr);
         PemReader reader = new PemReader(rdr);

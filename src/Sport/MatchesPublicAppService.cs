@@ -40,33 +40,33 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 Sorting = input.Sorting
             };
 
-            IQueryable<Matches> queryable1 = await _matchesRepository.GetQueryableAsync().ConfigureAwait(false);
-            IQueryable<Teams> queryable2 = await _teamsRepository.GetQueryableAsync().ConfigureAwait(false);
-            IQueryable<Sections> queryable3 = await _sectionsRepository.GetQueryableAsync().ConfigureAwait(false);
+            IQueryable<Matches> matchQueryable = await _matchesRepository.GetQueryableAsync().ConfigureAwait(false);
+            IQueryable<Teams> teamQueryable = await _teamsRepository.GetQueryableAsync().ConfigureAwait(false);
+            IQueryable<Sections> sectionQueryable = await _sectionsRepository.GetQueryableAsync().ConfigureAwait(false);
 
             // Inner joins, so a match counts only when its home team, away team and section rows
             // all exist. The team repository is joined twice, once per side, so the same team can
             // fill both roles.
-            var queryable = (from x in queryable1
-                             join x1 in queryable2 on x.HomeTeamId equals x1.Id
-                             join x2 in queryable2 on x.VisitingTeamId equals x2.Id
-                             join x3 in queryable3 on x.SectionId equals x3.Id
-                             select new { x, x1, x2, x3 });
+            var queryable = (from match in matchQueryable
+                             join homeTeam in teamQueryable on match.HomeTeamId equals homeTeam.Id
+                             join awayTeam in teamQueryable on match.VisitingTeamId equals awayTeam.Id
+                             join section in sectionQueryable on match.SectionId equals section.Id
+                             select new { match, homeTeam, awayTeam, section });
 
             // The total is taken over the joined rows, before any skip or take, so it counts every
             // match that passed the joins.
             long totalCount = await AsyncExecuter.CountAsync(queryable).ConfigureAwait(false);
 
             List<MatchesPageResponseDto> dtos = await AsyncExecuter.ToListAsync(queryable
-                .OrderByDescending(r => r.x.MatchDay)
+                .OrderByDescending(r => r.match.MatchDay)
                 .PageBy(inputInfo)
                 .Select(r => new MatchesPageResponseDto
                 {
-                    Id = r.x.Id,
-                    MatchDay = r.x.MatchDay,
-                    HomeTeam = r.x1.Name,
-                    AwayTeam = r.x2.Name,
-                    Section = r.x3.Title
+                    Id = r.match.Id,
+                    MatchDay = r.match.MatchDay,
+                    HomeTeam = r.homeTeam.Name,
+                    AwayTeam = r.awayTeam.Name,
+                    Section = r.section.Title
                 })).ConfigureAwait(false);
 
             return new PagedResultDto<MatchesPageResponseDto>(

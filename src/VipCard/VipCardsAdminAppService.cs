@@ -44,11 +44,11 @@ namespace QuaviNia.XTime.SportAnalyse.VipCard
                 // from the request as given.
                 pagedAndSortedResultRequestDto.MaxResultCount = input.PageSize;
                 pagedAndSortedResultRequestDto.SkipCount = input.GetSkipCount();
-                var vipCardsRepository = await _vipCardsRepository.GetQueryableAsync();
-                var vipCardGroupsRepository = await _vipCardGroupsRepository.GetQueryableAsync();
+                var vipCardsQueryable = await _vipCardsRepository.GetQueryableAsync();
+                var vipCardGroupsQueryable = await _vipCardGroupsRepository.GetQueryableAsync();
                 // Inner join: a card whose GroupId matches no group row is left out of both the
                 // page and the count.
-                var query = vipCardsRepository.Join(vipCardGroupsRepository, vipCards => vipCards.GroupId, vipCardGroup => vipCardGroup.Id, (vipCards, vipCardGroup) => new { vipCards, vipCardGroup }).Where(x => x.vipCards.SportId == input.SportId).Select(x => new
+                var query = vipCardsQueryable.Join(vipCardGroupsQueryable, vipCards => vipCards.GroupId, vipCardGroup => vipCardGroup.Id, (vipCards, vipCardGroup) => new { vipCards, vipCardGroup }).Where(x => x.vipCards.SportId == input.SportId).Select(x => new
                 {
                     VipCard = x.vipCards,
                     Group = x.vipCardGroup,
