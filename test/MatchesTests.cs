@@ -33,7 +33,7 @@ public class MatchesTests
     /// </summary>
     private static long Day(DateTime local)
     {
-        return local.Ticks - 621355968000000000;
+        return local.Ticks - DateTime.UnixEpoch.Ticks;
     }
 
     private static List<Guid> Ids(JToken page)

@@ -11,11 +11,6 @@ namespace QuaviNia.XTime.SportAnalyse.Helper
     public class MatchHelper
     {
         /// <summary>
-        /// Ticks from 0001-01-01 to 1970-01-01: MatchDay counts local 100-ns ticks from 1970.
-        /// </summary>
-        private const long UnixEpochTicks = 621355968000000000;
-
-        /// <summary>
         /// The MatchDay bounds (inclusive) of one local day: the day given (yyyy-MM-dd or yyyyMMdd), else the day the
         /// issue number starts with (yyyyMMdd...); nothing given gives no bound.
         /// </summary>
@@ -30,7 +25,7 @@ namespace QuaviNia.XTime.SportAnalyse.Helper
                 return (decimal.MinValue, decimal.MaxValue);
             }
 
-            long start = date.Date.Ticks - UnixEpochTicks;
+            long start = date.Date.Ticks - DateTime.UnixEpoch.Ticks;
             return (start, start + TimeSpan.TicksPerDay - 1);
         }
 

@@ -170,8 +170,8 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             
             // The bounds are compared in MatchDay's unit (ticks since 1970), so a null bound adds no
             // filter.
-            var startDate = input.BeginTime?.Ticks - 621355968000000000;
-            var endDate = input.EndTime?.Ticks - 621355968000000000;
+            var startDate = input.BeginTime?.Ticks - DateTime.UnixEpoch.Ticks;
+            var endDate = input.EndTime?.Ticks - DateTime.UnixEpoch.Ticks;
 
             // 首先构建完整的过滤条件
             searchQuery = searchQuery.Where(w => w.Match.IsDeleted == false)
@@ -202,7 +202,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 // Date.Ticks is already whole days, so the floor never rounds here. Example: local
                 // midnight two days ahead gives an exact second count S, and the start is S *
                 // 10,000,000.
-                matchDayStart2 = (long)Math.Floor((DateTime.Now.AddDays(2).Date.Ticks - 621355968000000000) / 10000000m) * 10000000;
+                matchDayStart2 = (long)Math.Floor((DateTime.Now.AddDays(2).Date.Ticks - DateTime.UnixEpoch.Ticks) / 10000000m) * 10000000;
                 // The end is the start plus 86341 seconds in the same tick-scaled units, and both
                 // bounds are inclusive.
                 matchDayEnd2 = matchDayStart2 + 86341L * 10000000;
@@ -210,7 +210,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 // day after matchDayStart2 when the local time is 03:00 or later, and the same day
                 // before 03:00. Example: at 10:00 today it lands on today + 3 days, but at 01:00
                 // it lands on today + 2 days, 22:00.
-                matchDayStart3 = (long)Math.Floor((DateTime.Now.AddDays(2).AddHours(21).Date.Ticks - 621355968000000000) / 10000000m) * 10000000;
+                matchDayStart3 = (long)Math.Floor((DateTime.Now.AddDays(2).AddHours(21).Date.Ticks - DateTime.UnixEpoch.Ticks) / 10000000m) * 10000000;
                 // The end is the start plus 59939 seconds, and the bounds are inclusive as in the
                 // first window.
                 matchDayEnd3 = matchDayStart3 + 59939L * 10000000;
@@ -225,9 +225,9 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                 // These are the same two windows as the OneDay branch, but here matches in either
                 // window are kept. When the second window falls on the same date as the first, the
                 // result is the same as OneDay.
-                matchDayStart2 = (long)Math.Floor((DateTime.Now.AddDays(2).Date.Ticks - 621355968000000000) / 10000000m) * 10000000;
+                matchDayStart2 = (long)Math.Floor((DateTime.Now.AddDays(2).Date.Ticks - DateTime.UnixEpoch.Ticks) / 10000000m) * 10000000;
                 matchDayEnd2 = matchDayStart2 + 86341L * 10000000;
-                matchDayStart3 = (long)Math.Floor((DateTime.Now.AddDays(2).AddHours(21).Date.Ticks - 621355968000000000) / 10000000m) * 10000000;
+                matchDayStart3 = (long)Math.Floor((DateTime.Now.AddDays(2).AddHours(21).Date.Ticks - DateTime.UnixEpoch.Ticks) / 10000000m) * 10000000;
                 matchDayEnd3 = matchDayStart3 + 59939L * 10000000;
 
                 // 先过滤，再在过滤后的结果上排序
@@ -364,7 +364,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             response.IsHaveConfig = response.SectionConfigs.Any();
 
             //处理View层数据
-            response.SectionDealTimeList = sectionConfigs.Select(x => new MatchesResponseDtoSectionDealTime { Type = x.Type, DateTimes = MatchDataSummaryDealDateTimes(x.GetConfig<SectionConfigsConfig>(), new DateTime(result.Match.MatchDay + 621355968000000000)), Config = x.Config }).ToList();
+            response.SectionDealTimeList = sectionConfigs.Select(x => new MatchesResponseDtoSectionDealTime { Type = x.Type, DateTimes = MatchDataSummaryDealDateTimes(x.GetConfig<SectionConfigsConfig>(), new DateTime(result.Match.MatchDay + DateTime.UnixEpoch.Ticks)), Config = x.Config }).ToList();
 
             #endregion
 
@@ -603,7 +603,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
             response.IsHaveConfig = response.SectionConfigs.Any();
 
             //处理View层数据
-            response.SectionDealTimeList = sectionConfigs.Select(x => new MatchesResponseDtoSectionDealTime { Type = x.Type, DateTimes = MatchDataSummaryDealDateTimes(x.GetConfig<SectionConfigsConfig>(), new DateTime(result.Match.MatchDay + 621355968000000000)), Config = x.Config }).ToList();
+            response.SectionDealTimeList = sectionConfigs.Select(x => new MatchesResponseDtoSectionDealTime { Type = x.Type, DateTimes = MatchDataSummaryDealDateTimes(x.GetConfig<SectionConfigsConfig>(), new DateTime(result.Match.MatchDay + DateTime.UnixEpoch.Ticks)), Config = x.Config }).ToList();
 
             #endregion
 
