@@ -267,7 +267,7 @@ public class CollectMatchesAppService : SportAnalyseAppService, ICollectMatchesA
                 x.IsHaveConfig = sconfigs.Any();
             });
 
-            // 4. 构建并返回结果
+            // 构建并返回结果
             return new PagedResultDto<MatchesPageResponseDto>(
                 totalCount,
                 matches

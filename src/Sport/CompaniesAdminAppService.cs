@@ -16,7 +16,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
     /// <summary>
     /// 企业后台接口实现
     /// </summary>
-    #region snippet_AuthorAdminAppService
+    #region CompaniesAdminAppService
     [Authorize]
     public class CompaniesAdminAppService : SportAnalyseAppService, ICompaniesAdminAppService
     {

@@ -5,7 +5,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
     /// <summary>
     /// 企业应用服务接口实现
     /// </summary>
-    #region snippet_AuthorsAppService
+    #region CompaniesAppService
     public class CompaniesAppService : SportAnalyseAppService, ICompaniesAppService
     {
         private readonly ICompaniesRepository _companiesRepository;
