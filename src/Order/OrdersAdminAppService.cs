@@ -135,17 +135,17 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                 }
 
                 //获取分页查询结果
-                var vipCardsAdjustExts = await AsyncExecuter.ToListAsync(queryableResult
+                var pageRows = await AsyncExecuter.ToListAsync(queryableResult
                     .OrderBy(sorting).Skip(input.SkipCount).Take(input.MaxResultCount));
 
                 //映射
-                var dtoListTmp = ObjectMapper.Map<List<Orders>, List<OrdersPageResponseDto>>(vipCardsAdjustExts.Select(x => x.o).ToList());
+                var dtoListTmp = ObjectMapper.Map<List<Orders>, List<OrdersPageResponseDto>>(pageRows.Select(x => x.o).ToList());
 
                 foreach (var item in dtoListTmp)
                 {
                     // Pairs each mapped DTO with its joined card by order id, since the mapping
                     // only carried the order itself.
-                    var vipCard = vipCardsAdjustExts.FirstOrDefault(x => x.o.Id == item.Id);
+                    var vipCard = pageRows.FirstOrDefault(x => x.o.Id == item.Id);
                     if (vipCard != null)
                     {
                         item.Goods.Rights = vipCard.v.Rights;

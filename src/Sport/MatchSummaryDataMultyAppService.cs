@@ -47,21 +47,21 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
 
             //从赛事开始
             var query = (from x in matches
-                         join t2 in teams on x.VisitingTeamId equals t2.Id
-                         join t1 in teams on x.HomeTeamId equals t1.Id
-                         join s1 in sections on x.SectionId equals s1.Id
+                         join awayTeam in teams on x.VisitingTeamId equals awayTeam.Id
+                         join homeTeam in teams on x.HomeTeamId equals homeTeam.Id
+                         join section in sections on x.SectionId equals section.Id
                          select new MatchSummaryDataMultyPageResponseDto()
                          {
                              Id = x.Id,
                              LeagueName = x.LeagueName,
-                             CurrentSectionId = s1.Id,
-                             CurrentSectionName = s1.Title,
-                             CurrentSectionStatus = s1.Status,
+                             CurrentSectionId = section.Id,
+                             CurrentSectionName = section.Title,
+                             CurrentSectionStatus = section.Status,
                              Weather = x.Weather,
                              WeatherStatus = x.WeatherStatus,
 
-                             HomeTeamId = t1.Id,
-                             AwayTeamId = t2.Id,
+                             HomeTeamId = homeTeam.Id,
+                             AwayTeamId = awayTeam.Id,
                              HomeTeamGoalCount = x.HomeTeamScore,
                              AwayTeamGoalCount = x.VisitingTeamScore,
                              MatchDate = x.MatchDay,
