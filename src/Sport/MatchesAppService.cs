@@ -465,7 +465,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         case PlayType.PlayType2:
                         case PlayType.PlayType3:
                             var play5 = JsonHelper.Deserialize<PlayType5DataDto>(x.Data);
-                            if (!hasPermission && (MatcheStatus)result.Match.Status != MatcheStatus.Over)
+                            if (!hasPermission && result.Match.Status != (int)MatcheStatus.Over)
                             {
                                 //将值改为0
                                 play5.D.ForEach(d => { d[d.Count - 3] = 0; d[d.Count - 1] = -1; });
@@ -690,7 +690,7 @@ namespace QuaviNia.XTime.SportAnalyse.Sport
                         case PlayType.PlayType2:
                         case PlayType.PlayType3:
                             var play5 = JsonHelper.Deserialize<PlayType5DataDto>(x.Data);
-                            if (!hasPermission && (MatcheStatus)result.Match.Status != MatcheStatus.Over)
+                            if (!hasPermission && result.Match.Status != (int)MatcheStatus.Over)
                             {
                                 //将值改为0
                                 play5.D.ForEach(d => { d[d.Count - 3] = 0; d[d.Count - 1] = -1; });
