@@ -217,9 +217,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                     if (temp != null)
                     {
                         result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                        result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                        result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                        result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                        result.Match.HomeTeam = ToMatchItem(temp.HomeTeam);
+                        result.Match.VisitingTeam = ToMatchItem(temp.VisitingTeam);
+                        result.Match.Section = ToMatchItem(temp.Section);
 
                     }
                 }
@@ -274,9 +274,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                         if (temp != null)
                         {
                             result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                            result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                            result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                            result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                            result.Match.HomeTeam = ToMatchItem(temp.HomeTeam);
+                            result.Match.VisitingTeam = ToMatchItem(temp.VisitingTeam);
+                            result.Match.Section = ToMatchItem(temp.Section);
                         }
                     }
                 }
@@ -323,9 +323,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                     if (temp != null)
                     {
                         result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                        result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                        result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                        result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                        result.Match.HomeTeam = ToMatchItem(temp.HomeTeam);
+                        result.Match.VisitingTeam = ToMatchItem(temp.VisitingTeam);
+                        result.Match.Section = ToMatchItem(temp.Section);
                     }
                 }
                 return result;
@@ -385,9 +385,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                     if (temp != null)
                     {
                         result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                        result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                        result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                        result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                        result.Match.HomeTeam = ToMatchItem(temp.HomeTeam);
+                        result.Match.VisitingTeam = ToMatchItem(temp.VisitingTeam);
+                        result.Match.Section = ToMatchItem(temp.Section);
                     }
                 }
                 else if (userVipCardsQueryable.Any(x => x.UserId == vipUserId))
@@ -441,9 +441,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                         if (temp != null)
                         {
                             result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                            result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                            result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                            result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                            result.Match.HomeTeam = ToMatchItem(temp.HomeTeam);
+                            result.Match.VisitingTeam = ToMatchItem(temp.VisitingTeam);
+                            result.Match.Section = ToMatchItem(temp.Section);
                         }
                     }
                 }
@@ -490,14 +490,30 @@ namespace QuaviNia.XTime.SportAnalyse.Order
                     if (temp != null)
                     {
                         result.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(temp.Match);
-                        result.Match.HomeTeam = temp.HomeTeam == null ? null : new() { Id = temp.HomeTeam.Id, Title = temp.HomeTeam.Title, ICO = temp.HomeTeam.ICO };
-                        result.Match.VisitingTeam = temp.VisitingTeam == null ? null : new() { Id = temp.VisitingTeam.Id, Title = temp.VisitingTeam.Title, ICO = temp.VisitingTeam.ICO };
-                        result.Match.Section = temp.Section == null ? null : new() { Id = temp.Section.Id, Title = temp.Section.Title, ICO = temp.Section.ICO };
+                        result.Match.HomeTeam = ToMatchItem(temp.HomeTeam);
+                        result.Match.VisitingTeam = ToMatchItem(temp.VisitingTeam);
+                        result.Match.Section = ToMatchItem(temp.Section);
                     }
                 }
                 return result;
             }
             return result;
+        }
+
+        /// <summary>
+        /// A match's team as shown with an order; null when the team row is missing.
+        /// </summary>
+        private static Dtos.OrdersMatchItemDto ToMatchItem(Teams team)
+        {
+            return team == null ? null : new() { Id = team.Id, Title = team.Title, ICO = team.ICO };
+        }
+
+        /// <summary>
+        /// A match's section as shown with an order; null when the section row is missing.
+        /// </summary>
+        private static Dtos.OrdersMatchItemDto ToMatchItem(Sections section)
+        {
+            return section == null ? null : new() { Id = section.Id, Title = section.Title, ICO = section.ICO };
         }
 
         /// <summary>
@@ -596,9 +612,9 @@ namespace QuaviNia.XTime.SportAnalyse.Order
 
                     x.Match = ObjectMapper.Map<Sport.Matches, OrdersPageResponseDtoMatches>(match.Match);
 
-                    x.Match.HomeTeam = match.HomeTeam == null ? null : new() { Id = match.HomeTeam.Id, Title = match.HomeTeam.Title, ICO = match.HomeTeam.ICO };
-                    x.Match.VisitingTeam = match.VisitingTeam == null ? null : new() { Id = match.VisitingTeam.Id, Title = match.VisitingTeam.Title, ICO = match.VisitingTeam.ICO };
-                    x.Match.Section = match.Section == null ? null : new() { Id = match.Section.Id, Title = match.Section.Title, ICO = match.Section.ICO };
+                    x.Match.HomeTeam = ToMatchItem(match.HomeTeam);
+                    x.Match.VisitingTeam = ToMatchItem(match.VisitingTeam);
+                    x.Match.Section = ToMatchItem(match.Section);
                 });
 
                 result = new PagedResultDto<OrdersVipCardCategoryPageResponseDto>(totalCount, list);
